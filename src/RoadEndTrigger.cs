@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RoadEndTrigger : MonoBehaviour {
+	void OnTriggerEnter(){
+		GameStateBroadcaster.invokeGameSuccessTrigger ();
+	}
+}
