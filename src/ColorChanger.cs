@@ -11,6 +11,12 @@ public class ColorChanger : MonoBehaviour
 
 	public static Dictionary<int, ColorChanger> colorChangerCache = new Dictionary<int, ColorChanger> ();
 
+	public void Awake ()
+	{
+		materialRenderer = GetComponent (typeof(Renderer)) as Renderer;
+		addToCache ();
+	}
+
 	void addToCache ()
 	{
 		colorChangerCache [gameObject.GetInstanceID ()] = this;

@@ -107,7 +107,7 @@ public class GameEndManager : MonoBehaviour {
     private void reportToGA(long score, int time, long distance)
     {
         // Only report to GA if user has accepted policies
-        if (Initializer.analyticsType == AnalyticsType.Analytics)
+        if (Initializer.analyticsType == Initializer.AnalyticsType.GOOGLE)
         {
             GoogleAnalytics.Client.SendEventHit(GAConstants.categoryLevel, GAConstants.eventLevelEndAction, GAConstants.labelLevelPrefix, 1, false);
             GoogleAnalytics.Client.AppendData(GAConstants.dimensionTime, time.ToString());
@@ -120,7 +120,7 @@ public class GameEndManager : MonoBehaviour {
     private void reportRoadToGA(long score, int time, long distance)
     {
         // Only report to GA if user has accepted policies
-        if (Initializer.analyticsType == AnalyticsType.Analytics)
+        if (Initializer.analyticsType == Initializer.AnalyticsType.GOOGLE)
         {
             GoogleAnalytics.Client.SendEventHit(GAConstants.categoryRoad, GAConstants.eventLevelEndAction, GAConstants.labelRoadPrefix+GameStateBroadcaster.level, 1, false);
             GoogleAnalytics.Client.AppendData(GAConstants.dimensionTime, time.ToString());

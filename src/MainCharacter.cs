@@ -1,0 +1,97 @@
+using UnityEngine;
+
+/// <summary>
+/// Steers the ship sideways by the chosen control, touch swipes or tilt, while a run goes on.
+/// </summary>
+public class MainCharacter : MonoBehaviour {
+
+	public float sideSpeed = 1.0f;	//sideways velocity for one unit of input strength
+	public bool sideMovementMore = false;	//read by RowAlignHelper
+	private Rigidbody shipBody;
+	private bool isRunning = false;
+	private bool isPaused = false;
+	private bool steeredThisFrame = false;
+
+	void Awake () {
+		shipBody = GetComponent(typeof(Rigidbody)) as Rigidbody;
+		GameStateBroadcaster.gameStarted += handleGameStarted;
+		GameStateBroadcaster.gameRestarted += handleGameStarted;
+		GameStateBroadcaster.gameFailure += handleGameEnded;
+		GameStateBroadcaster.gamePaused += handleGamePaused;
+		GameStateBroadcaster.gameResumed += handleGameResumed;
+		Initializer.controlChanged += handleControlChanged;
+	}
+
+	private void handleGameStarted() {
+		isRunning = true;
+		isPaused = false;
+		refreshListeners();
+	}
+
+	private void handleGameEnded() {
+		isRunning = false;
+		refreshListeners();
+	}
+
+	private void handleGamePaused() {
+		isPaused = true;
+		refreshListeners();
+	}
+
+	private void handleGameResumed() {
+		isPaused = false;
+		refreshListeners();
+	}
+
+	private void handleControlChanged(Initializer.ControlType controlType) {
+		refreshListeners();
+	}
+
+	private void refreshListeners() {
+		TouchTaskHandler.LeftLiveSwipe -= handleLeftSwipe;
+		TouchTaskHandler.RightLiveSwipe -= handleRightSwipe;
+		SensorManager.onAccelerometerLeft -= handleLeftTilt;
+		SensorManager.onAccelerometerRight -= handleRightTilt;
+		if(!isRunning || isPaused) {
+			return;
+		}
+		if(Initializer.getControlType().Equals(Initializer.ControlType.TOUCH)) {
+			TouchTaskHandler.LeftLiveSwipe += handleLeftSwipe;
+			TouchTaskHandler.RightLiveSwipe += handleRightSwipe;
+		} else {
+			SensorManager.onAccelerometerLeft += handleLeftTilt;
+			SensorManager.onAccelerometerRight += handleRightTilt;
+		}
+	}
+
+	private void handleLeftSwipe(Vector2 velocity, Vector2 initialPosition, Vector2 currentPosition) {
+		steer(-Mathf.Abs(velocity.x));
+	}
+
+	private void handleRightSwipe(Vector2 velocity, Vector2 initialPosition, Vector2 currentPosition) {
+		steer(Mathf.Abs(velocity.x));
+	}
+
+	private void handleLeftTilt(float intensity) {
+		steer(-intensity);
+	}
+
+	private void handleRightTilt(float intensity) {
+		steer(intensity);
+	}
+
+	private void steer(float strength) {
+		shipBody.velocity = new Vector3(strength * sideSpeed, shipBody.velocity.y, shipBody.velocity.z);
+		sideMovementMore = true;
+		steeredThisFrame = true;
+	}
+
+	//A frame with no steering input ends the side movement
+	void Update () {
+		if(!steeredThisFrame && sideMovementMore) {
+			shipBody.velocity = new Vector3(0, shipBody.velocity.y, shipBody.velocity.z);
+			sideMovementMore = false;
+		}
+		steeredThisFrame = false;
+	}
+}
