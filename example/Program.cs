@@ -48,6 +48,8 @@ static class Program
 		case "call": call(find(words[1]), words[2], words.Length > 3 ? words[3] : null); break;
 		case "toggle": find(words[1]).GetComponent<Toggle>().isOn ^= true; break;
 		case "touch":
+			// A touch frame lasts its real 1/60 s, as the game times a swipe by the clock.
+			System.Threading.Thread.Sleep(16);
 			Input.addTouch((TouchPhase)Enum.Parse(typeof(TouchPhase), words[1], true), new Vector2(number(words[2]), number(words[3])));
 			frames(1);
 			break;
@@ -146,7 +148,7 @@ static class Program
 
 	static void show(GameObject target)
 	{
-		Console.WriteLine(target.name + ": active " + target.activeSelf + " (in hierarchy " + target.activeInHierarchy + "), position " + target.transform.localPosition + ", scale " + target.transform.localScale + ", rotation " + target.transform.rotation.eulerAngles);
+		Console.WriteLine(target.name + ": active " + target.activeSelf + " (in hierarchy " + target.activeInHierarchy + "), position " + target.transform.position + ", local " + target.transform.localPosition + ", scale " + target.transform.localScale + ", rotation " + target.transform.rotation.eulerAngles);
 		foreach (Component component in target.GetComponents<Component>()) {
 			string value = component is Image ? "color " + ((Image)component).color + ", enabled " + ((Image)component).enabled
 				: component is Text ? "text " + ((Text)component).text

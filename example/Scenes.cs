@@ -16,6 +16,7 @@ static class Scenes
 	{
 		GameObject gameObject = new GameObject(name);
 		gameObject.transform.parent = parent;
+		gameObject.transform.localPosition = Vector3.zero;
 		if (tag != null) gameObject.tag = tag;
 		gameObject.SetActive(active);
 		return gameObject;
@@ -99,7 +100,12 @@ static class Scenes
 		add<SceneDeactivator>(deactivator).worldObject = world;
 		add<WorldMover>(world);
 
-		UI(ship);
+		GameObject meter = make("EnergyMeter");
+		for (int i = 0; i < 10; i++) child<Image>("EnergyLight" + i, meter.transform, Constants.activeTag);
+		child<Image>("EnergyBackground", meter.transform, Constants.inactiveTag);
+		child<Image>("EnergyIcon", meter.transform, Constants.inactiveTag);
+		add<EnergyMeter>(meter);
+		add<GameEndManager>(make("GameEndManager")).gameFailureButton = window("FailureButton", "FailureWindow", new Vector3(0, 100, 0));
 		add<PlayerBehaviourManager>(make("PlayerBehaviourManager"));
 		add<ProgressMonitor>(make("ProgressMonitor"));
 		add<CloudDataStore>(make("CloudDataStore"));
@@ -119,7 +125,6 @@ static class Scenes
 		add<MainCamera>(camera);
 
 		MainCharacter mainCharacter = add<MainCharacter>(ship);
-		mainCharacter.sideSpeed = 10;
 		add<CharacterCollisionHandler>(ship);
 		add<Light>(booster);
 		add<ParticleSystem>(booster);
@@ -145,6 +150,7 @@ static class Scenes
 			resetter.positiveXAxis = i * 2 - 1;
 			resetter.positiveYAxis = 1;
 		}
+		UI();
 	}
 
 	static WindowButton window(string button, string window, Vector3 visible)
@@ -159,16 +165,9 @@ static class Scenes
 		return windowButton;
 	}
 
-	static void UI(GameObject ship)
+	static void UI()
 	{
-		GameObject meter = make("EnergyMeter");
-		for (int i = 0; i < 10; i++) child<Image>("EnergyLight" + i, meter.transform, Constants.activeTag);
-		child<Image>("EnergyBackground", meter.transform, Constants.inactiveTag);
-		child<Image>("EnergyIcon", meter.transform, Constants.inactiveTag);
-		add<EnergyMeter>(meter);
 		WindowButton gameModeButton = window("GameModeButton", "GameModeWindow", new Vector3(0, 0, 0));
-		WindowButton failureButton = window("FailureButton", "FailureWindow", new Vector3(0, 100, 0));
-		add<GameEndManager>(make("GameEndManager")).gameFailureButton = failureButton;
 
 		GameObject highlight = make("EnergyHighlight");
 		make("EnergyGlow", highlight.transform, Constants.activeTag, false);

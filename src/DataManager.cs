@@ -30,9 +30,12 @@ public abstract class DataManager : IDataManager
 		}
 	}
 
+	/// <summary>
+	/// Whole numbers are kept as long, as the cloud data's JSON gives them back, so the two merge.
+	/// </summary>
 	public void addDataToMap(string key, object value)
 	{
-		map[key] = value;
+		map[key] = value is int ? (long)(int)value : value;
 	}
 
 	public T getData<T>(string key)

@@ -5,7 +5,8 @@ using UnityEngine;
 /// </summary>
 public class MainCharacter : MonoBehaviour {
 
-	public float sideSpeed = 1.0f;	//sideways velocity for one unit of input strength
+	public float touchSpeed = 0.002f;	//sideways velocity for one unit of swipe velocity
+	public float tiltSpeed = 5.0f;	//sideways velocity for one unit of tilt intensity
 	public bool sideMovementMore = false;	//read by RowAlignHelper
 	private Rigidbody shipBody;
 	private bool isRunning = false;
@@ -65,23 +66,23 @@ public class MainCharacter : MonoBehaviour {
 	}
 
 	private void handleLeftSwipe(Vector2 velocity, Vector2 initialPosition, Vector2 currentPosition) {
-		steer(-Mathf.Abs(velocity.x));
+		steer(-Mathf.Abs(velocity.x) * touchSpeed);
 	}
 
 	private void handleRightSwipe(Vector2 velocity, Vector2 initialPosition, Vector2 currentPosition) {
-		steer(Mathf.Abs(velocity.x));
+		steer(Mathf.Abs(velocity.x) * touchSpeed);
 	}
 
 	private void handleLeftTilt(float intensity) {
-		steer(-intensity);
+		steer(-intensity * tiltSpeed);
 	}
 
 	private void handleRightTilt(float intensity) {
-		steer(intensity);
+		steer(intensity * tiltSpeed);
 	}
 
 	private void steer(float strength) {
-		shipBody.velocity = new Vector3(strength * sideSpeed, shipBody.velocity.y, shipBody.velocity.z);
+		shipBody.velocity = new Vector3(strength, shipBody.velocity.y, shipBody.velocity.z);
 		sideMovementMore = true;
 		steeredThisFrame = true;
 	}

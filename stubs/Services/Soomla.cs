@@ -2,6 +2,7 @@
 // data folder (plain JSON, so a person can read or seed it) and written on each change. No encryption.
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using UnityEngine;
 
@@ -28,7 +29,7 @@ namespace Soomla
 		static void write()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllText(file, JsonSerializer.Serialize(all, new JsonSerializerOptions { WriteIndented = true }));
+			File.WriteAllText(file, JsonSerializer.Serialize(all, new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}
 	}
 }
