@@ -17,6 +17,7 @@ static class Scenes
 		GameObject gameObject = new GameObject(name);
 		gameObject.transform.parent = parent;
 		gameObject.transform.localPosition = Vector3.zero;
+		gameObject.transform.localRotation = Quaternion.identity;
 		if (tag != null) gameObject.tag = tag;
 		gameObject.SetActive(active);
 		return gameObject;
@@ -71,7 +72,7 @@ static class Scenes
 		add<DataStore>(make("DataStore"));
 		CustomColorLoader colorLoader = add<CustomColorLoader>(make("CustomColorLoader"));
 		colorLoader.colors = new List<Color> {
-			new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), new Color(1, 1, 1), new Color(1, 1, 0), new Color(0, 1, 1)
+			new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), new Color(0.5f, 0.5f, 0.5f), new Color(1, 1, 0), new Color(0, 1, 1)
 		};
 		colorLoader.matchingColors = new List<string> { "1,2", "0,2", "0,1", "4,5", "3,5", "3,4" };
 		MaterialColorCache materialCache = add<MaterialColorCache>(make("MaterialColorCache"));
