@@ -226,23 +226,23 @@ static class Scenes
 		prefab(energy);
 
 		for (int i = 0; i <= 10; i++) {
-			GameObject scene = sceneObject("World" + i, 3 + i % 3, i, true);
-			if (i == 1) {
-				add<Activator>(scene).targetGameObject = make("Bonus", scene.transform, null, false);
-				collider(scene, true);
-			}
-			if (i == 2) {
-				add<WorldObject>(scene);
-				collider(scene, true);
-			}
-			if (i == 9) collider(child<ExplorerAchievementTrigger>("HiddenPath", scene.transform).gameObject, true);
-			prefab(scene);
+			prefab(sceneObject("World" + i, 3 + i % 3, i, true));
 		}
 		int[] levelScenes = { 3, 4, 5 };
 		for (int level = 1; level <= levelScenes.Length; level++) {
 			for (int i = 0; i < levelScenes[level - 1]; i++) {
 				GameObject scene = sceneObject("Level" + level + "_" + i, 3, i + level, i < levelScenes[level - 1] - 2);
 				if (i == levelScenes[level - 1] - 1) collider(child<RoadEndTrigger>("RoadEnd", scene.transform).gameObject, true);
+				if (level == 1 && i == 0) {
+					// a gate that opens a bonus path when passed, and goes back to the pool out of view
+					add<Activator>(scene).targetGameObject = make("Bonus", scene.transform, null, false);
+					collider(scene, true);
+				}
+				if (level == 1 && i == 1) {
+					add<WorldObject>(scene);
+					collider(scene, true);
+				}
+				if (level == 1 && i == 2) collider(child<ExplorerAchievementTrigger>("HiddenPath", scene.transform).gameObject, true);
 				prefab(scene);
 			}
 		}

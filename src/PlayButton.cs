@@ -10,6 +10,16 @@ public class PlayButton : MonoBehaviour {
 	void Awake(){
 		buttons = Helpers.getChildGameObjectsWithTag (gameObject, "active",false);
 		setSprite (true);
+		GameStateBroadcaster.gameStarted += handleGameStarted;
+		GameStateBroadcaster.gameFailure += handleGameEnded;
+	}
+
+	void handleGameStarted(){
+		setSprite (false);
+	}
+
+	void handleGameEnded(){
+		setSprite (true);
 	}
 
 	public  void onTapped(){
