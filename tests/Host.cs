@@ -20,7 +20,17 @@ static class Host
 
 	public static string run(string commands, string data = null, string cloud = null, string refusals = null)
 	{
-		data = data ?? newFolder();
+		using (Process process = start(data ?? newFolder(), cloud, refusals)) {
+			process.StandardInput.Write(commands);
+			process.StandardInput.Close();
+			string output = process.StandardOutput.ReadToEnd();
+			Assert.True(process.WaitForExit(120000), "the example did not end");
+			return output;
+		}
+	}
+
+	public static Process start(string data, string cloud = null, string refusals = null)
+	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") {
 			RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
 		};
@@ -28,13 +38,7 @@ static class Host
 		start.ArgumentList.Add(data);
 		start.ArgumentList.Add(cloud ?? Path.Combine(data, "cloud"));
 		if (refusals != null) start.Environment["PLAY_GAMES_REFUSALS"] = refusals;
-		using (Process process = Process.Start(start)) {
-			process.StandardInput.Write(commands);
-			process.StandardInput.Close();
-			string output = process.StandardOutput.ReadToEnd();
-			Assert.True(process.WaitForExit(120000), "the example did not end");
-			return output;
-		}
+		return Process.Start(start);
 	}
 
 	public static void seed(string data, string storageJson)
