@@ -86,6 +86,7 @@ public class WorldProgressionManager : MonoBehaviour
 	public void setTutorialMode (bool tutorialMode)
 	{
 		if (this.tutorialMode && !tutorialMode) {
+			this.tutorialMode = tutorialMode;
 			reInitialize ();
 			populateQueue (2);
 		}
