@@ -9,7 +9,8 @@ public class RunTests
 	[Fact]
 	public void infiniteRunMovesCountsAndGeneratesAndRemovesScenes()
 	{
-		string output = Host.run(Host.startRun + "frames 600\nstate\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 2\nstate\n");
+		string output = Host.run(Host.startRun + "frames 600\nshow Tile3\nstate\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 2\nstate\n");
+		Assert.Contains("Renderer: material Material RGBA", output);
 		Assert.True(Host.number(output, "stat PLAYER_DISTANCE =") > 1);
 		Assert.Equal("10", Host.last(output, "stat PLAYER_TIME ="));
 		Assert.Equal("10", Host.last(output, "text TimerText ="));
@@ -161,7 +162,7 @@ public class RunTests
 	[Fact]
 	public void theFirstRunOpensTheControlPanelWhereTiltIsPicked()
 	{
-		string output = Host.run(Host.boot + "call InfiniteButton onClick\nframes 300\nshow ControlPanel\nstate\ncall Initializer setControlType true\ncall ControlPanel switchHighlight true\ncall ControlPanel setUIState false\nframes 100\nshow ControlPanel\ntilt -0.5\nframes 10\nstate\n");
+		string output = Host.run(Host.boot + "call InfiniteButton onClick\nframes 300\nshow ControlPanel\nback\nframes 100\nstate\ncall Initializer setControlType true\ncall ControlPanel switchHighlight true\ncall ControlPanel setUIState false\nframes 100\nshow ControlPanel\ntilt -0.5\nframes 10\nstate\n");
 		Assert.Contains("ControlPanel: active True", output);
 		Assert.Contains("ControlPanel: active False", output);
 		Assert.Equal("0", output.Split('\n').First(line => line.StartsWith("stat PLAYER_TIME")).Substring(19));
