@@ -9,7 +9,7 @@ public class RunTests
 	[Fact]
 	public void infiniteRunMovesCountsAndGeneratesAndRemovesScenes()
 	{
-		string output = Host.run(Host.startRun + "frames 600\nshow Tile3\nstate\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 2\nstate\n");
+		string output = Host.run(Host.startRun + "frames 600\nshow Tile1\nshow Tile2\nshow Tile3\nshow Tile4\nshow Tile5\nshow Tile6\nshow Tile7\nstate\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 2\nstate\n");
 		Assert.Contains("Renderer: material Material RGBA", output);
 		Assert.True(Host.number(output, "stat PLAYER_DISTANCE =") > 1);
 		Assert.Equal("10", Host.last(output, "stat PLAYER_TIME ="));
