@@ -255,7 +255,8 @@ static class Scenes
 	}
 
 	// A scene: columns of tiles (Platform0...) on up to seven rows, an end point and a generation
-	// handler. Which rows hold a tile and what stands on it varies with the seed.
+	// handler (not in a level's last two scenes: no scene comes after them). Which rows hold a tile
+	// and what stands on it varies with the seed.
 	static GameObject sceneObject(string name, int columns, int seed, bool withHandler)
 	{
 		GameObject scene = make(name, null, null, false);

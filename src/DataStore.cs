@@ -15,7 +15,7 @@ public class DataStore : MonoBehaviour {
 			instance = this;
 			DontDestroyOnLoad(gameObject);
 			initializeStats();
-			DataManager.instance.loadLongData(DataKey.PLAYER_HIGH_SCORE);
+			DataManager.instance.loadLongData(DataKey.PLAYER_HIGH_SCORE);	//into the data map, which getPlayerHighScore reads
 			World.initialize();
 			Level.initialize();
 		}
