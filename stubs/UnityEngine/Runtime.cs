@@ -118,7 +118,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider;
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public class ParticleSystem : Component
