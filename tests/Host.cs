@@ -46,6 +46,12 @@ static class Host
 		File.WriteAllText(Path.Combine(data, "storage.json"), storageJson);
 	}
 
+	/// <summary>Every line that starts with the given text.</summary>
+	public static string[] lines(string output, string start)
+	{
+		return Array.FindAll(output.Split('\n'), line => line.StartsWith(start));
+	}
+
 	/// <summary>The value of the last line that starts with the given text.</summary>
 	public static string last(string output, string start)
 	{

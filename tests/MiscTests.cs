@@ -29,7 +29,7 @@ public class MiscTests
 	public void tutorialModeGeneratesTutorialScenesAndLeavesTheirStretchOutOfTheDistance()
 	{
 		string output = Host.run(Host.boot + "call WorldProgressionManager setTutorialMode true\ncall InfiniteButton onClick\nframes 5\ncall ControlPanel setUIState false\ncall World setTutorialMode true\nframes 600\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 2\nstate\ncall World setTutorialMode false\ncall WorldProgressionManager setTutorialMode false\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 200\nstate\n");
-		string[] scenes = output.Split('\n').Where(line => line.StartsWith("scenes =")).ToArray();
+		string[] scenes = Host.lines(output, "scenes =");
 		Assert.Equal("scenes = StartScene World0 World0 World0", scenes[0]);
 		Assert.Matches("World0 World[12]$", scenes[1]);
 		Assert.True(Host.number(output, "stat PLAYER_DISTANCE =") < 0.5, output);

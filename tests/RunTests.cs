@@ -35,7 +35,7 @@ public class RunTests
 	public void touchSwipesSteerTheShipAndTiltDoesNot()
 	{
 		string output = Host.run(Host.startRun + "tilt 0.8\nframes 10\nstate\ntilt 0\ntouch began 500 500\ntouch moved 400 500\nframes 3\nstate\ntouch began 500 500\ntouch moved 700 500\nframes 3\nstate\n");
-		string[] positions = output.Split('\n').Where(line => line.StartsWith("ship position")).ToArray();
+		string[] positions = Host.lines(output, "ship position");
 		float tilted = Host.number(positions[0], "ship position = ("), left = Host.number(positions[1], "ship position = ("), right = Host.number(positions[2], "ship position = (");
 		Assert.Equal(0, tilted);
 		Assert.True(left < 0, output);
@@ -71,7 +71,7 @@ public class RunTests
 	{
 		string generate = string.Concat(Enumerable.Repeat("trigger World/StartScene/LevelGenerationHandler Ship\nframes 20\n", 5));
 		string output = Host.run(Host.startRun + generate + "frames 1000\nstate\nshow EnergyMeter/EnergyLight9\ntrigger EnergyPlatform Ship\nframes 2\nstate\nshow EnergyHighlight/EnergyGlow\nshow EnergyMeter\nframes 3000\nstate\n");
-		string[] energy = output.Split('\n').Where(line => line.StartsWith("stat PLAYER_ENERGY")).ToArray();
+		string[] energy = Host.lines(output, "stat PLAYER_ENERGY");
 		Assert.NotEqual("stat PLAYER_ENERGY = 10", energy[0]);
 		Assert.Contains("EnergyLight9: active False", output);
 		Assert.Equal("stat PLAYER_ENERGY = 10", energy[1]);
@@ -136,9 +136,9 @@ public class RunTests
 	public void theBackButtonPausesAndResumesTheRun()
 	{
 		string output = Host.run(Host.startRun + "frames 100\nback\nframes 100\nstate\nshow Star1\nshow Booster\nframes 600\nstate\nback\nframes 600\nstate\n");
-		string[] times = output.Split('\n').Where(line => line.StartsWith("stat PLAYER_TIME")).ToArray();
-		string[] distances = output.Split('\n').Where(line => line.StartsWith("stat PLAYER_DISTANCE")).ToArray();
-		string[] energies = output.Split('\n').Where(line => line.StartsWith("stat PLAYER_ENERGY")).ToArray();
+		string[] times = Host.lines(output, "stat PLAYER_TIME");
+		string[] distances = Host.lines(output, "stat PLAYER_DISTANCE");
+		string[] energies = Host.lines(output, "stat PLAYER_ENERGY");
 		Assert.Equal(times[0], times[1]);
 		Assert.Equal(distances[0], distances[1]);
 		Assert.Equal(energies[0], energies[1]);
