@@ -55,12 +55,9 @@ static class Host
 	/// <summary>The value of the last line that starts with the given text.</summary>
 	public static string last(string output, string start)
 	{
-		string found = null;
-		foreach (string line in output.Split('\n')) {
-			if (line.StartsWith(start)) found = line.Substring(start.Length).Trim();
-		}
-		Assert.True(found != null, "no line " + start + " in\n" + output);
-		return found;
+		string[] found = lines(output, start);
+		Assert.True(found.Length > 0, "no line " + start + " in\n" + output);
+		return found[found.Length - 1].Substring(start.Length).Trim();
 	}
 
 	public static float number(string output, string start)
