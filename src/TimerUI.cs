@@ -34,6 +34,7 @@ public class TimerUI : MonoBehaviour {
 
 	private void handleGameEnded() {
 		hasGameEnded = true;
+		StopAllCoroutines();
 		GameStateBroadcaster.gamePaused -= handleGamePaused;
 		GameStateBroadcaster.gameResumed -= handleGameResumed;
 	}

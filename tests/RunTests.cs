@@ -86,10 +86,12 @@ public class RunTests
 	[Fact]
 	public void aCrashEndsTheRunWithAnExplosionAndGlassSound()
 	{
-		string output = Host.run(Host.startRun + "collide Ship World/StartScene/EndPoint\nframes 60\nshow Explosion\nshow FailureButton\nshow FailureWindow\nstate\n");
+		string output = Host.run(Host.startRun + "collide Ship World/StartScene/EndPoint\nframes 60\nshow Explosion\nshow FailureButton\nshow FailureWindow\nstate\ncall PlayButton onTapped\ncall InfiniteButton onClick\nframes 630\nstate\n");
 		Assert.Contains("Sound: GLASS_BREAK plays", output);
 		Assert.Contains("Explosion: active True", output);
-		Assert.Equal("1", Host.last(output, "timeScale ="));
+		Assert.Equal("timeScale = 1", Host.lines(output, "timeScale =")[0]);
+		// A run started a second after the crash counts one second a second: the old tick loop is stopped.
+		Assert.Equal("10", Host.last(output, "stat PLAYER_TIME ="));
 	}
 
 	[Fact]
