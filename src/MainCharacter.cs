@@ -21,6 +21,13 @@ public class MainCharacter : MonoBehaviour {
 		GameStateBroadcaster.gamePaused += handleGamePaused;
 		GameStateBroadcaster.gameResumed += handleGameResumed;
 		Initializer.controlChanged += handleControlChanged;
+		TouchDataInterpreter.OnTouchComplete += handleTouchEnded;
+		TouchDataInterpreter.OnTouchCancelled += handleTouchEnded;
+	}
+
+	//A touch on the speedometer sets the speed until it ends; the next one steers again
+	private void handleTouchEnded(CustomTouch touch) {
+		Speedometer.isTouched = false;
 	}
 
 	private void handleGameStarted() {
@@ -66,11 +73,13 @@ public class MainCharacter : MonoBehaviour {
 	}
 
 	private void handleLeftSwipe(Vector2 velocity, Vector2 initialPosition, Vector2 currentPosition) {
-		steer(-Mathf.Abs(velocity.x) * touchSpeed);
+		if(!Speedometer.isTouched)
+			steer(-Mathf.Abs(velocity.x) * touchSpeed);
 	}
 
 	private void handleRightSwipe(Vector2 velocity, Vector2 initialPosition, Vector2 currentPosition) {
-		steer(Mathf.Abs(velocity.x) * touchSpeed);
+		if(!Speedometer.isTouched)
+			steer(Mathf.Abs(velocity.x) * touchSpeed);
 	}
 
 	private void handleLeftTilt(float intensity) {

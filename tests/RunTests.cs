@@ -56,8 +56,12 @@ public class RunTests
 	[Fact]
 	public void swipingOnTheSpeedometerChangesSpeedGaugeStarsAndBooster()
 	{
-		string output = Host.run(Host.startRun + "call Speedometer onPointerEnter\ntouch began 500 500\ntouch moved 650 500\ntouch ended 650 500\nframes 2\nstate\nshow Speedometer/SpeedLight6\nshow Speedometer/SpeedLight7\nshow Star1\nshow Booster\nshow Stars\n");
+		string output = Host.run(Host.startRun + "call Speedometer onPointerEnter\ntouch began 500 500\ntouch moved 650 500\ntouch ended 650 500\nframes 2\nstate\nshow Speedometer/SpeedLight6\nshow Speedometer/SpeedLight7\nshow Star1\nshow Booster\nshow Stars\n"
+			+ "touch began 500 800\ntouch moved 300 800\ntouch ended 300 800\nframes 2\nstate\n");
 		Assert.Equal("35", Host.last(output, "stat PLAYER_SPEED ="));
+		string[] positions = Host.lines(output, "ship position");
+		Assert.Equal(0, Host.number(positions[0], "ship position = ("));
+		Assert.True(Host.number(positions[1], "ship position = (") < 0, output);
 		Assert.Contains("SpeedLight6: active True", output);
 		Assert.Matches("SpeedLight6: [^\n]*\n  Image: [^\n]*enabled True", output);
 		Assert.Matches("SpeedLight7: [^\n]*\n  Image: [^\n]*enabled False", output);
