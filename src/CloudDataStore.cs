@@ -5,7 +5,7 @@ using GooglePlayGames;
 
 /// <summary>
 /// Signs in, loads the cloud data and merges it with the local data, and saves the local data to the
-/// cloud at the end of each run.
+/// cloud once a run's scores are saved.
 /// </summary>
 public class CloudDataStore : MonoBehaviour {
 
@@ -22,7 +22,7 @@ public class CloudDataStore : MonoBehaviour {
 			instance = this;
 			DontDestroyOnLoad(gameObject);
 			new CloudDataObject(new List<int> { cloudSlot }, new CloudDataListener());
-			GameStateBroadcaster.gameFailure += handleGameEnded;
+			GameEndManager.endEvent += handleGameEnded;
 			if(!Initializer.gpgNoAutoLoginFlag) {
 				authenticate();
 			}
@@ -56,14 +56,16 @@ public class CloudDataStore : MonoBehaviour {
 		DataManager.instance.setMap(mergedData);
 		World.restorePersistenceMap();
 		Level.restoreHighScores();
+		WorldProgressionManager.instance.restorePersistedParameters();
+		PlayerBehaviourManager.instance.restoreBehaviorParameters();
 		Debug.Log("Cloud data merged");
 	}
 
 	public void invokeDataLoadFail() {
-		Debug.LogWarning("Cloud data not used; the local data stays");
+		Debug.LogWarning("Cloud data not merged into the local data");
 	}
 
-	private void handleGameEnded() {
+	private void handleGameEnded(Dictionary<GameEndStat, object> gameEndStats) {
 		if(signedIn) {
 			foreach(CloudDataObject dataObject in CloudDataObject.dataObjectsMap.Values) {
 				foreach(int slot in dataObject.getSlots()) {

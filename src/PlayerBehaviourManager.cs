@@ -132,7 +132,7 @@ public class PlayerBehaviourManager : MonoBehaviour {
         return nextWorld;
     }
 
-    private void restoreBehaviorParameters () {
+    public void restoreBehaviorParameters () {
         offsetSinceLastHighScore = DataManager.instance.loadIntData(DataKey.LAST_HIGHSCORE_OFFSET);
     }
 

@@ -40,7 +40,7 @@ public class WorldProgressionManager : MonoBehaviour
 		handleSessionEndOperations (0.02f);
 	}
 		
-	private void restorePersistedParameters ()
+	public void restorePersistedParameters ()
 	{
 		totalGeneratedSceneCount = DataManager.instance.loadIntData (DataKey.GENERATED_SCENE_COUNT);
 		sessionCount = DataManager.instance.loadIntData (DataKey.SESSION_COUNT);

@@ -26,16 +26,16 @@ public class CloudTests
 		string highScore = Regex.Match(output, "Play Games: score (\\d+) reported to LEADERBOARD_MAXIMUM_POINTS_ID").Groups[1].Value;
 		Assert.Contains("Play Games: cloud slot 0 saved", output);
 
-		output = Host.run(Host.boot + "state\n", deviceB, cloud);
+		// B signs in, merges and plays a run in one session: the run counts on top of the merged data.
+		output = Host.run(run.Replace(Host.boot, Host.boot + "state\n"), deviceB, cloud);
 		Assert.Contains("Cloud data merged", output);
-		Assert.Equal(highScore, Host.last(output, "high score ="));
-		Assert.Contains("\"playerHighScore\": \"" + highScore + "\"", storage(deviceB));
-		IDictionary countsOfA = counts(deviceA);
-		Assert.Equal(countsOfA, counts(deviceB));
+		Assert.Equal("high score = " + highScore, Host.lines(output, "high score =")[0]);
+		IDictionary countsOfA = counts(deviceA), countsOfB = counts(deviceB);
 		Assert.Contains(1L, countsOfA.Values.Cast<long>());
+		foreach (string key in countsOfA.Keys) Assert.True((long)countsOfB[key] >= (long)countsOfA[key], key);
+		Assert.Contains("\"sessionCount\": \"2\"", storage(deviceB));
+		Assert.Equal(2L, Helpers.convertByteArrayToMap(File.ReadAllBytes(Path.Combine(cloud, "slot0.bin")))["sessionCount"]);
 
-		Host.run(run, deviceB, cloud);
-		IDictionary countsOfB = counts(deviceB);
 		output = Host.run(Host.boot + "state\n", deviceA, cloud);
 		Assert.Contains("Cloud data merged", output);
 		Assert.DoesNotContain("Cast failed", output);

@@ -22,13 +22,16 @@ public class LevelTests
 	public void aLevelRunsItsScenesInOrderAndTheRoadEndWinsIt()
 	{
 		string data = Host.newFolder();
-		string output = Host.run(Host.boot + "call LevelButton1 onClick\nframes 5\ncall ControlPanel setUIState false\nframes 1500\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 5\nstate\ntrigger World/Level1_2/RoadEnd Ship\nframes 200\nvisible LevelButton1\nshow LevelButton1\nvisible LevelButton2\nshow LevelButton2\nshow FailureWindow\n", data);
+		string output = Host.run(Host.boot + "call LevelButton1 onClick\nframes 5\ncall ControlPanel setUIState false\nframes 1500\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 5\nstate\ntrigger World/Level1_2/RoadEnd Ship\nframes 200\nvisible LevelButton1\nshow LevelButton1\nvisible LevelButton2\nshow LevelButton2\nshow FailureWindow\ncall InfiniteButton onClick\nframes 1200\ncollide Ship World/StartScene/EndPoint\nframes 5\n", data);
 		Assert.Equal("StartScene Level1_0 Level1_1 Level1_2", Host.last(output, "scenes ="));
 		Assert.Matches("Analytics: event Road / levelEndAction / road0 = 1 \\[cd3=\\d+, cd2=[1-9]", output);
 		Assert.Matches("LevelButton1: [^\n]*\n  Toggle: isOn True", output);
 		Assert.Matches("LevelButton2: [^\n]*\n  Toggle: isOn False", output);
 		Assert.Contains("FailureWindow: active True (in hierarchy True), position (0.00, -1900.00, 0.00)", output);
-		Assert.Matches("\"levelHighScores\": \"\\{\\\\\"Level1\\\\\":[1-9]", File.ReadAllText(Path.Combine(data, "storage.json")));
+		string storage = File.ReadAllText(Path.Combine(data, "storage.json"));
+		Assert.Matches("\"levelHighScores\": \"\\{\\\\\"Level1\\\\\":[1-9]", storage);
+		// The next infinite run's new high score is saved before the cloud save.
+		Assert.Contains("\"playerHighScore\": \"" + Helpers.convertByteArrayToMap(File.ReadAllBytes(Path.Combine(data, "cloud", "slot0.bin")))["playerHighScore"] + "\"", storage);
 
 		output = Host.run(Host.boot + "call LevelButton1 onClick\nframes 30\ncollide Ship World/StartScene/EndPoint\nframes 200\nshow FailureWindow\n", data);
 		Assert.Matches("FailureWindow: [^\n]*local \\(0\\.00, (99|100)\\.", output);
