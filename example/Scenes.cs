@@ -231,7 +231,7 @@ static class Scenes
 		int[] levelScenes = { 3, 4, 5 };
 		for (int level = 1; level <= levelScenes.Length; level++) {
 			for (int i = 0; i < levelScenes[level - 1]; i++) {
-				GameObject scene = sceneObject("Level" + level + "_" + i, 3, i + level, i < levelScenes[level - 1] - 2);
+				GameObject scene = sceneObject("Level" + level + "_" + i, 3, i + level, i < levelScenes[level - 1] - 3);
 				if (i == levelScenes[level - 1] - 1) collider(child<RoadEndTrigger>("RoadEnd", scene.transform).gameObject, true);
 				if (level == 1 && i == 0) {
 					// a gate that opens a bonus path when passed, and goes back to the pool out of view
@@ -255,8 +255,8 @@ static class Scenes
 	}
 
 	// A scene: columns of tiles (Platform0...) on up to seven rows, an end point and a generation
-	// handler (not in a level's last two scenes: no scene comes after them). Which rows hold a tile
-	// and what stands on it varies with the seed.
+	// handler (not in a level's last three scenes: a level starts with three scenes, so the handler of
+	// scene i asks for scene i + 3). Which rows hold a tile and what stands on it varies with the seed.
 	static GameObject sceneObject(string name, int columns, int seed, bool withHandler)
 	{
 		GameObject scene = make(name, null, null, false);

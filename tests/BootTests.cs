@@ -30,6 +30,7 @@ public class BootTests
 		Assert.Contains("LaneAssist: active True", output);
 		Assert.Contains("isOn True", output);
 		Assert.Contains("SoundOff: active True", output);
+		Assert.Contains("Sound: SESSION_BACKGROUND_LOOP plays muted", output);
 		Assert.Contains("ControlPanel: active False", output);
 		Assert.True(Host.number(output, "ship position = (") > 0, output);
 	}

@@ -132,7 +132,7 @@ namespace UnityEngine
 	{
 		public string clip;
 		public bool isPlaying { get; private set; }
-		public void PlayScheduled(double time) { isPlaying = true; Console.WriteLine("Sound: " + clip + " plays"); }
+		public void PlayScheduled(double time) { isPlaying = true; Console.WriteLine("Sound: " + clip + (AudioListener.volume == 0 ? " plays muted" : " plays")); }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 	}
