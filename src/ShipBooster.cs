@@ -19,6 +19,7 @@ public class ShipBooster : MonoBehaviour {
 		PlayerStat.onStatChanged += handleOnStatChanged;
 		GameStateBroadcaster.gameFailure += handleGameEnded;
 		GameStateBroadcaster.gameStarted += handleGameStarted;
+		GameStateBroadcaster.gameRestarted += handleGameResumed;
 	}
 
 	void handleGameResumed() {

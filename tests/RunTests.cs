@@ -157,8 +157,10 @@ public class RunTests
 	[Fact]
 	public void thePlayButtonRestartsARun()
 	{
-		string output = Host.run(Host.startRun + "show PlayButton/Restart\nframes 400\ncall PlayButton onTapped\nframes 2\nstate\n");
+		string output = Host.run(Host.startRun + "show PlayButton/Restart\nframes 400\nback\nframes 10\ncall PlayButton onTapped\nframes 2\nstate\nshow Booster\n");
 		Assert.Contains("Restart: active True", output);
+		Assert.Contains("Light: enabled True", output);
+		Assert.Contains("startSize 0.6,", output);
 		Assert.Contains("Analytics: screen Restart", output);
 		Assert.Equal("0", Host.last(output, "stat PLAYER_TIME ="));
 		Assert.Equal("0", Host.last(output, "stat PLAYER_DISTANCE ="));
