@@ -17,6 +17,7 @@ public class WorldColorManager : MonoBehaviour
 	private Dictionary<int, bool> rowPresent = new Dictionary<int, bool>(7);
 
 	private object lockObject = new object ();
+	private bool isAnalyzing = false;
 
 
 	private static Dictionary<int, Dictionary<string, Color>> defaultSceneColors = new Dictionary<int, Dictionary<string, Color>> (7);
@@ -43,6 +44,7 @@ public class WorldColorManager : MonoBehaviour
 	private void handleGameStarted ()
 	{
 		StopAllCoroutines ();
+		isAnalyzing = false;
 		if (GameStateBroadcaster.currentMode.Equals (GameStateBroadcaster.GameMode.INFINITE)) {
 			populateMaps ();
 			sceneColors = new Dictionary<int, Dictionary<string, Color>> (WorldColorManager.defaultSceneColors);
@@ -75,6 +77,11 @@ public class WorldColorManager : MonoBehaviour
 
 	IEnumerator analyzeColumns (GameObject sceneObject)
 	{
+		//coroutines share the main thread, where the lock never waits: a scene waits for the one before it
+		while (isAnalyzing) {
+			yield return null;
+		}
+		isAnalyzing = true;
 		lock (lockObject) {
 			List<GameObject> platformBatches = WorldObjectCache.worldObjectCache [sceneObject.GetInstanceID ()].getWorldObjects ();
 			foreach (GameObject platformBatch in platformBatches) {
@@ -86,6 +93,7 @@ public class WorldColorManager : MonoBehaviour
 				yield return StartCoroutine (analyzeColumn ());
 			}
 		}
+		isAnalyzing = false;
 	}
 
 	private void addToRowMap (GameObject colliderGameObject)

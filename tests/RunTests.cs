@@ -9,8 +9,7 @@ public class RunTests
 	[Fact]
 	public void infiniteRunMovesCountsAndGeneratesAndRemovesScenes()
 	{
-		string output = Host.run(Host.startRun + "frames 600\nshow Tile1\nshow Tile2\nshow Tile3\nshow Tile4\nshow Tile5\nshow Tile6\nshow Tile7\nstate\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 2\nstate\n");
-		Assert.Contains("Renderer: material Material RGBA", output);
+		string output = Host.run(Host.startRun + "frames 600\nstate\ntrigger World/StartScene/LevelGenerationHandler Ship\nframes 2\nstate\n");
 		Assert.True(Host.number(output, "stat PLAYER_DISTANCE =") > 1);
 		Assert.Equal("10", Host.last(output, "stat PLAYER_TIME ="));
 		Assert.Equal("10", Host.last(output, "text TimerText ="));
@@ -18,8 +17,12 @@ public class RunTests
 		Assert.Equal(4, started.Length);
 		Assert.All(started.Skip(1), scene => Assert.Matches("^World[12]$", scene));
 
-		output = Host.run(Host.startRun + "frames 300\ntrigger SceneDeactivator World/World1/EndPoint\ntrigger SceneDeactivator World/World2/EndPoint\nframes 60\nstate\n");
+		// Every tile of both start scenes is coloured; the second of two alike scenes is found once the first is gone.
+		string tiles = string.Concat(from world in new[] { 1, 2 } from column in Enumerable.Range(0, 5) from row in Enumerable.Range(1, 7) select "show World/World" + world + "/Platform" + column + "/Tile" + row + "\n");
+		output = Host.run(Host.startRun + "frames 300\n" + tiles + "trigger SceneDeactivator World/World1/EndPoint\ntrigger SceneDeactivator World/World2/EndPoint\nframes 60\nstate\n" + tiles);
 		Assert.True(scenes(output).Length < 3, output);
+		Assert.InRange(Host.lines(output, "Tile").Length, 50, 60);
+		Assert.Equal(Host.lines(output, "Tile").Length, Host.lines(output, "  Renderer: material Material RGBA").Length);
 	}
 
 	[Fact]
