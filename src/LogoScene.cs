@@ -11,7 +11,7 @@ public class LogoScene : MonoBehaviour {
 
 	IEnumerator animate() {
 		yield return new WaitForSeconds (0.4f);
-		while(!Helpers.areApproximatelyEqual ((long)Camera.main.fieldOfView, 60, 0.1f)) {
+		while(Mathf.Abs (Camera.main.fieldOfView - 60) >= 1) {
 			Camera.main.fieldOfView = Mathf.Lerp (Camera.main.fieldOfView, 60, Time.deltaTime * 1f);
 			yield return null;
 		}

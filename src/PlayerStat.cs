@@ -40,7 +40,7 @@ public class PlayerStat {
         this.minimumLimit = invertedLimits ? maximumLimit : minimumLimit;
         this.invertedLimits = invertedLimits;
         if (value == null) {
-            this.value = minimumLimit;
+            this.value = this.minimumLimit;
         }
         else {
             this.value = value.Value;
@@ -111,7 +111,7 @@ public class PlayerStat {
 
         //To ensure the terminalvalue is not disturbed
         if (terminalValue != null) {
-            if (value == terminalValue.Value) {
+            if (value == terminalValue.Value || (playerStatState != null && this.value == terminalValue.Value)) {
                 this.value = terminalValue.Value;
                 playerStatState = PlayerStatState.TerminalValue;
             }

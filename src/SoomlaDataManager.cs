@@ -12,7 +12,7 @@ public class SoomlaDataManager : DataManager
 
     public override void saveData<T>(string key, T value, bool addToMap = true)
     {
-        if (typeof(T) == typeof(IDictionary))
+        if (typeof(IDictionary).IsAssignableFrom(typeof(T)))
             KeyValueStorage.SetValue(key, Json.Serialize(value));
         else
             KeyValueStorage.SetValue(key, value.ToString());

@@ -14,7 +14,8 @@ public class TransitionHelper : MonoBehaviour
 	//	Number of running transitions per transition type and mutex name
 	private Dictionary<TransitionType, Dictionary<string,int>> mutexDictionary;
 
-	private Dictionary<TransitionType, Dictionary<int, IEnumerator>> transitionDictionary;
+	//	Every coroutine of the running transition, per transition type and action object id
+	private Dictionary<TransitionType, Dictionary<int, List<IEnumerator>>> transitionDictionary;
 
 	private Array transitionTypes;
 
@@ -32,12 +33,12 @@ public class TransitionHelper : MonoBehaviour
 
 			mutexDictionary = new Dictionary<TransitionType, Dictionary<string,int>>(transitionTypesCount);
 
-			transitionDictionary = new Dictionary<TransitionType, Dictionary<int, IEnumerator>>(transitionTypesCount);
+			transitionDictionary = new Dictionary<TransitionType, Dictionary<int, List<IEnumerator>>>(transitionTypesCount);
 
 			foreach(TransitionType transitionType in transitionTypes){
 				mutexDictionary.Add(transitionType,new Dictionary<string, int>() );
 
-				transitionDictionary.Add(transitionType,new Dictionary<int, IEnumerator>());
+				transitionDictionary.Add(transitionType,new Dictionary<int, List<IEnumerator>>());
 			}
 		}
 	}
@@ -45,7 +46,7 @@ public class TransitionHelper : MonoBehaviour
 	public IEnumerator doAnimations(List<TransitionData> transitionData){
 
 		foreach(TransitionType type in transitionTypes ){
-			mutexDictionary[type][transitionData[0].mutexName] = 0;
+			mutexDictionary[type].TryAdd(transitionData[0].mutexName, 0);
 		}
 		foreach(TransitionData transitionDatum in transitionData){
 			decideAndTriggerAnimation(transitionDatum);
@@ -232,37 +233,39 @@ public class TransitionHelper : MonoBehaviour
 	{
 		changeMutex(+1, gameObjectName, TransitionType.COLOR);
 
-		float diff = speed - 6;
-		float finalApprox = diff < -1 ? 0.03f * -diff : 0.05f;
+		try{
+			float diff = speed - 6;
+			float finalApprox = diff < -1 ? 0.03f * -diff : 0.05f;
 
 
-		if(renderer is SpriteRenderer){
-			while(!Helpers.areApproximatelyEqual(((SpriteRenderer)renderer).color, targetColor, finalApprox))
-			{
-				((SpriteRenderer)renderer).color = Color.Lerp(((SpriteRenderer)renderer).color, targetColor, Time.deltaTime * speed);
-				yield return null;
-			}
-			((SpriteRenderer)renderer).color = targetColor;
+			if(renderer is SpriteRenderer){
+				while(!Helpers.areApproximatelyEqual(((SpriteRenderer)renderer).color, targetColor, finalApprox))
+				{
+					((SpriteRenderer)renderer).color = Color.Lerp(((SpriteRenderer)renderer).color, targetColor, Time.deltaTime * speed);
+					yield return null;
+				}
+				((SpriteRenderer)renderer).color = targetColor;
 
-		}else if(renderer is TextMesh){
-			while(!Helpers.areApproximatelyEqual(((TextMesh)renderer).color, targetColor, finalApprox))
-			{
-				((TextMesh)renderer).color = Color.Lerp(((TextMesh)renderer).color, targetColor, Time.deltaTime * speed);
-				yield return null;
+			}else if(renderer is TextMesh){
+				while(!Helpers.areApproximatelyEqual(((TextMesh)renderer).color, targetColor, finalApprox))
+				{
+					((TextMesh)renderer).color = Color.Lerp(((TextMesh)renderer).color, targetColor, Time.deltaTime * speed);
+					yield return null;
+				}
+				((TextMesh)renderer).color = targetColor;
+			}else if(renderer is Image){
+				while(!Helpers.areApproximatelyEqual(((Image)renderer).color, targetColor, finalApprox))
+				{
+					((Image)renderer).color = Color.Lerp(((Image)renderer).color, targetColor, Time.deltaTime * speed);
+					yield return null;
+				}
+				((Image)renderer).color = targetColor;
+			}else{
+				Debug.LogError("native change color: renderer is neither textMesh nor Sprite; renderer type "+ renderer.GetType()+" for gameObject "+gameObjectName);
 			}
-			((TextMesh)renderer).color = targetColor;
-		}else if(renderer is Image){
-			while(!Helpers.areApproximatelyEqual(((Image)renderer).color, targetColor, finalApprox))
-			{
-				((Image)renderer).color = Color.Lerp(((Image)renderer).color, targetColor, Time.deltaTime * speed);
-				yield return null;
-			}
-			((Image)renderer).color = targetColor;
-		}else{
-			Debug.LogError("native change color: renderer is neither textMesh nor Sprite; renderer type "+ renderer.GetType()+" for gameObject "+gameObjectName);
+		}finally{
+			changeMutex(-1, gameObjectName, TransitionType.COLOR);
 		}
-
-		changeMutex(-1, gameObjectName, TransitionType.COLOR);
 	}
 
 	/// <summary>
@@ -309,17 +312,19 @@ public class TransitionHelper : MonoBehaviour
 	{
 		changeMutex(+1, gameObjectName, TransitionType.SCALE);
 
-		float diff = speed - 6;
-		float finalApprox = diff < -1 ? 0.02f * -diff : 0.01f;
+		try{
+			float diff = speed - 6;
+			float finalApprox = diff < -1 ? 0.02f * -diff : 0.01f;
 
-		while(!Helpers.areApproximatelyEqual(transform.localScale, targetScale, finalApprox))
-		{
-			transform.localScale = Vector3.Lerp(transform.localScale, targetScale,Time.deltaTime * speed);
-			yield return null;
+			while(!Helpers.areApproximatelyEqual(transform.localScale, targetScale, finalApprox))
+			{
+				transform.localScale = Vector3.Lerp(transform.localScale, targetScale,Time.deltaTime * speed);
+				yield return null;
+			}
+			transform.localScale = targetScale;
+		}finally{
+			changeMutex(-1, gameObjectName, TransitionType.SCALE);
 		}
-		transform.localScale = targetScale;
-		
-		changeMutex(-1, gameObjectName, TransitionType.SCALE);
 	}
 
 
@@ -367,17 +372,19 @@ public class TransitionHelper : MonoBehaviour
 	{
 		changeMutex(+1, gameObjectName, TransitionType.POSITION);
 
-		float diff = speed - 6;
-		float finalApprox = diff < -1 ? 0.02f * -diff : 0.01f;
+		try{
+			float diff = speed - 6;
+			float finalApprox = diff < -1 ? 0.02f * -diff : 0.01f;
 
-		while(!Helpers.areApproximatelyEqual(transform.localPosition, targetlocalPosition, finalApprox))
-		{
-			transform.localPosition = Vector3.Lerp(transform.localPosition, targetlocalPosition, Time.deltaTime * speed );
-			yield return null;
+			while(!Helpers.areApproximatelyEqual(transform.localPosition, targetlocalPosition, finalApprox))
+			{
+				transform.localPosition = Vector3.Lerp(transform.localPosition, targetlocalPosition, Time.deltaTime * speed );
+				yield return null;
+			}
+			transform.localPosition = targetlocalPosition;
+		}finally{
+			changeMutex(-1, gameObjectName, TransitionType.POSITION);
 		}
-		transform.localPosition = targetlocalPosition;
-		
-		changeMutex(-1, gameObjectName, TransitionType.POSITION);
 	}
 	public IEnumerator changeRotation(TransitionData transitionData)
 	{
@@ -411,18 +418,20 @@ public class TransitionHelper : MonoBehaviour
 	{
 		changeMutex(+1, gameObjectName, TransitionType.ROTATION);
 
-		float diff = speed - 6;
-		float finalApprox = diff < -1 ? 0.02f * -diff : 1f;
+		try{
+			float diff = speed - 6;
+			float finalApprox = diff < -1 ? 0.02f * -diff : 1f;
 
 
-		while(!Helpers.areApproximatelyEqual((transform.rotation.eulerAngles), targetRotation, finalApprox))
-		{
-			transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(targetRotation), Time.deltaTime * speed);
-			yield return null;
+			while(Quaternion.Angle(transform.rotation, Quaternion.Euler(targetRotation)) > finalApprox)
+			{
+				transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(targetRotation), Time.deltaTime * speed);
+				yield return null;
+			}
+			transform.rotation = Quaternion.Euler(targetRotation);
+		}finally{
+			changeMutex(-1, gameObjectName, TransitionType.ROTATION);
 		}
-		transform.rotation = Quaternion.Euler(targetRotation);
-		
-		changeMutex(-1, gameObjectName, TransitionType.ROTATION);
 	}
 
 
@@ -507,42 +516,46 @@ public class TransitionHelper : MonoBehaviour
 	public IEnumerator changeCount(long targetNumber, Text textMesh, string gameObjectName, float speed = 20)
 	{
 		changeMutex(+1, gameObjectName, TransitionType.COUNTER);
-		float diff = speed - 6;
-		float finalApprox = diff < -1 ? -diff : 2;
+		try{
+			float diff = speed - 6;
+			float finalApprox = diff < -1 ? -diff : 2;
 
-		float currentValue = long.Parse(textMesh.text);
+			float currentValue = long.Parse(textMesh.text);
 
 
-		while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
-		{
-			currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
-			textMesh.text = ((int)currentValue).ToString();
-			yield return null;
+			while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
+			{
+				currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
+				textMesh.text = ((int)currentValue).ToString();
+				yield return null;
 
+			}
+			textMesh.text = targetNumber.ToString();
+		}finally{
+			changeMutex(-1, gameObjectName, TransitionType.COUNTER);
 		}
-		textMesh.text = targetNumber.ToString();
-
-		changeMutex(-1, gameObjectName, TransitionType.COUNTER);
 	}
 	public IEnumerator changeCount(long targetNumber, TextMesh textMesh, string gameObjectName, float speed = 20)
 	{
 		changeMutex(+1, gameObjectName, TransitionType.COUNTER);
-		float diff = speed - 6;
-		float finalApprox = diff < -1 ? -diff : 2;
+		try{
+			float diff = speed - 6;
+			float finalApprox = diff < -1 ? -diff : 2;
 
-		float currentValue = long.Parse(textMesh.text);
+			float currentValue = long.Parse(textMesh.text);
 
 
-		while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
-		{
-			currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
-			textMesh.text = ((int)currentValue).ToString();
-			yield return null;
+			while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
+			{
+				currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
+				textMesh.text = ((int)currentValue).ToString();
+				yield return null;
 
+			}
+			textMesh.text = targetNumber.ToString();
+		}finally{
+			changeMutex(-1, gameObjectName, TransitionType.COUNTER);
 		}
-		textMesh.text = targetNumber.ToString();
-
-		changeMutex(-1, gameObjectName, TransitionType.COUNTER);
 	}
 
 	/// <summary>
@@ -576,7 +589,10 @@ public class TransitionHelper : MonoBehaviour
 	}
 
 	private void storeAnimation(TransitionType transitionType,int instanceId, IEnumerator enumerator){
-		transitionDictionary[transitionType][instanceId] = enumerator;
+		if(!transitionDictionary[transitionType].ContainsKey(instanceId)){
+			transitionDictionary[transitionType][instanceId] = new List<IEnumerator>();
+		}
+		transitionDictionary[transitionType][instanceId].Add(enumerator);
 	}
 
 	public void stopAnimation(int instanceId, TransitionType? transitionType = null){
@@ -590,9 +606,12 @@ public class TransitionHelper : MonoBehaviour
 	}
 
 	private void stopCoRoutine(TransitionType transitionType, int instanceId){
-		Dictionary<int, IEnumerator> animationDictionary = transitionDictionary[transitionType];
+		Dictionary<int, List<IEnumerator>> animationDictionary = transitionDictionary[transitionType];
 		if(animationDictionary.ContainsKey(instanceId)){
-			StopCoroutine(animationDictionary[instanceId]);
+			foreach(IEnumerator animation in animationDictionary[instanceId]){
+				StopCoroutine(animation);
+				((IDisposable)animation).Dispose();
+			}
 			animationDictionary.Remove(instanceId);
 		}
 	}

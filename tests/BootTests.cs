@@ -9,7 +9,8 @@ public class BootTests
 		string data = Host.newFolder();
 		Host.seed(data, "{\"controlType\":\"True\",\"laneAssist\":\"True\"}");
 		File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"player_volume\":0}");
-		string output = Host.run("frames 60\nshow LogoCamera\nframes 200\nshow LaneAssist\nshow ControlPanel/SensorHighlight\nshow SoundButton/SoundOff\nshow LogoCamera\n", data);
+		// Here the logo camera zooms up to 60 from below; every other start zooms down from above.
+		string output = Host.run("call LogoCamera set_fieldOfView 40\nframes 60\nshow LogoCamera\nframes 200\nshow LaneAssist\nshow ControlPanel/SensorHighlight\nshow SoundButton/SoundOff\nshow LogoCamera\n", data);
 		Assert.Contains("LogoCamera: active True", output);
 		Assert.Contains("no object LogoCamera", output);
 		Assert.Contains("LaneAssist: active True", output);

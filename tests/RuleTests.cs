@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -53,6 +54,10 @@ public class RuleTests
 			Assert.Equal(0, energy.getValue());
 			energy.setValueToMax(false);
 			Assert.Equal(3, seen.Count);
+			// A step past a terminal value that is also a limit still reports it.
+			PlayerStat fuel = new PlayerStat(PlayerStatKey.PLAYER_GRAVITY, 2, 1, 0, 0, 3);
+			Assert.Equal(PlayerStat.PlayerStatState.TerminalValue, fuel.decrementValueStep());
+			Assert.Equal(0, fuel.getValue());
 
 			PlayerStat inverted = new PlayerStat(PlayerStatKey.PLAYER_GRAVITY, 2, 10, null, 0, 10, true);
 			Assert.Equal(PlayerStat.PlayerStatState.ValueDecreased, inverted.incrementValueStep());
@@ -63,6 +68,8 @@ public class RuleTests
 			inverted.setValue(-5);
 			Assert.Equal(0, inverted.getValue());
 			Assert.True(inverted.isMinimum());
+			// Made without a value, an inverted stat starts where resetStat puts it.
+			Assert.Equal(10, new PlayerStat(PlayerStatKey.PLAYER_GRAVITY, 2, null, null, 0, 10, true).getValue());
 		} finally {
 			PlayerStat.onStatChanged -= listener;
 		}
@@ -159,6 +166,8 @@ public class RuleTests
 		Assert.Equal(0, data.loadIntData("malformed"));
 		Assert.Equal(0f, data.loadFloatData("malformed"));
 		Assert.Empty(data.loadDictionaryData("malformed"));
+		data.saveData("levels", new Dictionary<string, long> { { "Level1", 5 } });
+		Assert.Equal(5L, data.loadDictionaryData("levels")["Level1"]);
 
 		data.setMap(new Dictionary<string, object> { { "merged", 9L }, { "mergedMap", new Dictionary<string, object> { { "k", 2L } } } });
 		Assert.Equal(9L, data.getData<long>("merged"));
@@ -253,6 +262,50 @@ public class RuleTests
 		List<Vector3> back = animate(TransitionTurnBackType.WITHANIMATION);
 		Assert.Equal(1, back[119].x);
 		Assert.Contains(back.GetRange(back.FindIndex(scale => scale.x > 1.99f), 120 - back.FindIndex(scale => scale.x > 1.99f)), scale => scale.x > 1.1f && scale.x < 1.9f);
+	}
+
+	[Fact]
+	public void transitionsEndWhenStoppedOrSharingAMutexOrMetFromAnOddStart()
+	{
+		MonoBehaviour runner = null;
+		Transform first = null, second = null, stopped = null, phone = null;
+		GameObject sprites = null;
+		UnityEngine.UI.Text counter = null;
+		Engine.build(() => {
+			if (TransitionHelper.instance == null) new GameObject("Transitions").AddComponent<TransitionHelper>();
+			runner = new GameObject("Runner").AddComponent<NewBehaviourScript>();
+			first = new GameObject("First").transform;
+			second = new GameObject("Second").transform;
+			stopped = new GameObject("Stopped").transform;
+			phone = new GameObject("Phone").transform;
+			sprites = new GameObject("Sprites");
+			new GameObject("Left").AddComponent<SpriteRenderer>().transform.parent = sprites.transform;
+			new GameObject("Right").AddComponent<SpriteRenderer>().transform.parent = sprites.transform;
+			counter = new GameObject("Counter").AddComponent<UnityEngine.UI.Text>();
+		});
+		TransitionHelper helper = TransitionHelper.instance;
+		helper.loadSpriteRenderers(new List<GameObject> { sprites });
+		List<string> ended = new List<string>();
+		IEnumerator wait(TransitionData datum, string name) { yield return runner.StartCoroutine(helper.doAnimations(new List<TransitionData> { datum })); ended.Add(name); }
+		Action<string, TransitionData> start = (name, datum) => runner.StartCoroutine(wait(datum, name));
+
+		// Two objects under one mutex name, the second started while the first runs
+		start("first", new TransitionData(new Vector3(2, 2, 2), first, first.GetInstanceID(), TransitionTurnBackType.NONE, "shared", TransitionType.SCALE, 20f, 5f));
+		frames(5);
+		start("second", new TransitionData(new Vector3(0, 5, 0), second, second.GetInstanceID(), TransitionTurnBackType.NONE, "shared", TransitionType.POSITION, 5f, 5f));
+		// Transitions stopped while they run, one of them on two renderers
+		start("stopped", new TransitionData(new Vector3(3, 3, 3), stopped, stopped.GetInstanceID(), TransitionTurnBackType.NONE, "stopped", TransitionType.SCALE, 5f, 5f));
+		start("colours", new TransitionData(new Color(0, 0, 0, 1), sprites, sprites.GetInstanceID(), TransitionTurnBackType.NONE, "colours", 1f, 1f));
+		// A negative angle, and a count from an empty text
+		start("rotation", new TransitionData(new Vector3(0, 0, -30), phone, phone.GetInstanceID(), TransitionTurnBackType.NONE, "rotation", TransitionType.ROTATION, 5f, 5f));
+		start("counter", new TransitionData(50L, counter, counter.GetInstanceID(), TransitionTurnBackType.NONE, "counter", TransitionType.COUNTER, 20f, 20f));
+		frames(5);
+		helper.stopAnimation(stopped.GetInstanceID());
+		helper.stopAnimation(sprites.GetInstanceID());
+		Color[] colours = Array.ConvertAll(sprites.GetComponentsInChildren<SpriteRenderer>(), renderer => renderer.color);
+		frames(300);
+		Assert.Equal(colours, Array.ConvertAll(sprites.GetComponentsInChildren<SpriteRenderer>(), renderer => renderer.color));
+		Assert.Equal(new[] { "colours", "counter", "first", "rotation", "second", "stopped" }, ended.OrderBy(name => name));
 	}
 
 	[Fact]

@@ -175,7 +175,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60;
+		public float fieldOfView { get; set; } = 60;
 		public bool orthographic;
 		public float nearClipPlane = 0.3f;
 
