@@ -13,7 +13,9 @@ public class AchievementButton : MonoBehaviour {
 	}
 
 	void handleOnSignInTried(bool success){
-		GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI ();
+		if (success) {
+			GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI ();
+		}
 		CloudDataStore.OnSignInTried -= new CloudDataStore.SignInTried (handleOnSignInTried);
 	}
 }

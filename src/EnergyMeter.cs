@@ -137,6 +137,9 @@ public class EnergyMeter : MonoBehaviour
 
 	void resumeDepletion(){
 		StartCoroutine (decrementEnergyOverTime ());
+		if (toGlow) {
+			StartCoroutine (glowIndicators);
+		}
 	}
 
 	public void forcePauseDepletion(){

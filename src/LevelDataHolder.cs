@@ -47,7 +47,7 @@ public class LevelDataHolder : MonoBehaviour {
 		int randomlyPickedLevel = -1;
 		try {
 			do {
-				randomlyPickedLevel = difficultyToLevels[difficulty][UnityEngine.Random.Range(0, difficultyToLevels[difficulty].Count - 1)];
+				randomlyPickedLevel = difficultyToLevels[difficulty][UnityEngine.Random.Range(0, difficultyToLevels[difficulty].Count)];
 			}while(history.Contains(randomlyPickedLevel));
 			
 			if(history.Count == maxDifficultyLevel)

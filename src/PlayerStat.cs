@@ -32,7 +32,7 @@ public class PlayerStat {
             Debug.LogWarning("Increment Value is negative");
         }
         this.incrementValue = incrementValue;
-        if(terminalValue != null && terminalValue.Value < minimumLimit && terminalValue.Value > maximumLimit) {
+        if(terminalValue != null && (terminalValue.Value < minimumLimit || terminalValue.Value > maximumLimit)) {
             Debug.LogWarning("Terminal Value out of bounds");
         }
         this.terminalValue = terminalValue;

@@ -47,6 +47,7 @@ public class TouchDataInterpreter : MonoBehaviour
             switch (touch.phase)
             {
                 case TouchPhase.Began:
+                    reInitialize();
                     customTouch.setTouchType(TouchType.Tap);
                     customTouch.setInitialPosition(touch.position);
                     recordedTime = Helpers.getCurrentEpochTime();

@@ -526,7 +526,7 @@ public class TransitionHelper : MonoBehaviour
 			while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
 			{
 				currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
-				textMesh.text = ((int)currentValue).ToString();
+				textMesh.text = ((long)currentValue).ToString();
 				yield return null;
 
 			}
@@ -548,7 +548,7 @@ public class TransitionHelper : MonoBehaviour
 			while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
 			{
 				currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
-				textMesh.text = ((int)currentValue).ToString();
+				textMesh.text = ((long)currentValue).ToString();
 				yield return null;
 
 			}

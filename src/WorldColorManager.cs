@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 public class WorldColorManager : MonoBehaviour
 {
@@ -47,7 +48,7 @@ public class WorldColorManager : MonoBehaviour
 		isAnalyzing = false;
 		if (GameStateBroadcaster.currentMode.Equals (GameStateBroadcaster.GameMode.INFINITE)) {
 			populateMaps ();
-			sceneColors = new Dictionary<int, Dictionary<string, Color>> (WorldColorManager.defaultSceneColors);
+			sceneColors = WorldColorManager.defaultSceneColors.ToDictionary (entry => entry.Key, entry => new Dictionary<string, Color> (entry.Value));
 		}
 	}
 

@@ -51,8 +51,8 @@ public class MiscTests
 		string output = Host.run(Host.boot + string.Concat(Enumerable.Repeat("call LevelSelector getNextScene\n", 30)));
 		int[] levels = Regex.Matches(output, "getNextScene returned (-?\\d+)").Select(match => int.Parse(match.Groups[1].Value)).ToArray();
 		Assert.Equal(30, levels.Length);
-		Assert.All(levels.Take(4), level => Assert.InRange(level, 0, 18));
-		Assert.All(levels, level => Assert.InRange(level % 100, 0, 18));
+		Assert.All(levels.Take(4), level => Assert.InRange(level, 0, 19));
+		Assert.All(levels, level => Assert.InRange(level % 100, 0, 19));
 		Assert.Contains(levels.Skip(10), level => level >= 200);
 		for (int i = 1; i < levels.Length; i++) Assert.NotEqual(levels[i - 1], levels[i]);
 	}
