@@ -15,7 +15,7 @@ public class DistanceUI : MonoBehaviour
 
         PlayerStat.onStatChanged += handleDistanceChanged;
 
-        GameObject textObject = Helpers.getChildGameObjectsWithTag(this.gameObject, "active", false)[0];
+        GameObject textObject = Helpers.getChildGameObjectsWithTag(this.gameObject, Constants.activeTag, false)[0];
         numberMesh = textObject.GetComponent(typeof(Text)) as Text;
 
         // Store the PlayerStat, we'll need this later

@@ -8,7 +8,7 @@ public class EnergyHighlight : MonoBehaviour {
 
 	void Start(){
 		PlayerStat.onStatChanged += new PlayerStat.StatChanged (handleOnStatChanged);
-		highlights = Helpers.getChildGameObjectsWithTag (gameObject, "active", true);
+		highlights = Helpers.getChildGameObjectsWithTag (gameObject, Constants.activeTag, true);
 	}
 
 	void handleOnStatChanged(PlayerStat playerStat, PlayerStat.PlayerStatState? statState){

@@ -43,9 +43,9 @@ public class EnergyMeter : MonoBehaviour
 	}
 
 	void initializeObjects(){
-		lightIndicators = Helpers.getChildGameObjectsWithTag (gameObject, "active",false);
+		lightIndicators = Helpers.getChildGameObjectsWithTag (gameObject, Constants.activeTag,false);
 		lightIndicatorImages = new List<Image> (15);
-		List<GameObject> inactiveChildren = Helpers.getChildGameObjectsWithTag (gameObject, "inactive",false);
+		List<GameObject> inactiveChildren = Helpers.getChildGameObjectsWithTag (gameObject, Constants.inactiveTag,false);
 		lightIcon =  inactiveChildren[1].GetComponent(typeof (Image)) as Image;
 		lightBackground = inactiveChildren[0].GetComponent(typeof (Image)) as Image;
 

@@ -73,7 +73,7 @@ public class Initializer : MonoBehaviour {
 	}
 
 	void poolObjects() {
-		SerializableGO energyPlatform = new SerializableGO("EnergyPlatform", 5);
+		new SerializableGO(Constants.energyPlatform, 5);
 	}
 
 	void OnApplicationQuit(){

@@ -26,7 +26,7 @@ public class LevelDataHolder : MonoBehaviour {
 	}
 
 	void poolLevelObjects(){
-		SerializableGO world1 = new SerializableGO("World" + 1, 20);
+		new SerializableGO(Constants.prefabWorldPrefix + 1, 20);
 	}
 
 	void initializeDifficultyLists () {

@@ -126,13 +126,13 @@ public class ObjectPooler : MonoBehaviour {
     }
 
     UnityEngine.Object loadResource(String gameObjectName) {
-        return Resources.Load("Prefabs/" + gameObjectName);
+        return Resources.Load(Constants.prefabPath + gameObjectName);
     }
 
     GameObject getGameObject(String gameObjectName, UnityEngine.Object resource = null) {
         try
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(resource ?? Resources.Load("Prefabs/" + gameObjectName)) as GameObject;
+            GameObject gameObject = UnityEngine.Object.Instantiate(resource ?? Resources.Load(Constants.prefabPath + gameObjectName)) as GameObject;
             gameObject.name = gameObject.name.Replace("(Clone)", System.String.Empty);
             if (gameObject == null) {
                 Debug.LogError("No prefab found: " + gameObjectName);

@@ -8,7 +8,7 @@ public class PlayButton : MonoBehaviour {
 	public WindowButton windowButton;
 
 	void Awake(){
-		buttons = Helpers.getChildGameObjectsWithTag (gameObject, "active",false);
+		buttons = Helpers.getChildGameObjectsWithTag (gameObject, Constants.activeTag,false);
 		setSprite (true);
 		GameStateBroadcaster.gameStarted += handleGameStarted;
 		GameStateBroadcaster.gameFailure += handleGameEnded;

@@ -68,7 +68,7 @@ public class RechargePlatformGenerator : MonoBehaviour {
 
 	void spawnRechargePlatform(int randomRow, List<GameObject> floorsOnly, WorldObjectCache sceneObjectCache) {
 		GameObject chosenFloor = floorsOnly[randomRow];
-		GameObject chosenPoolObject = ObjectPooler.instance.requestGameObject ("EnergyPlatform");
+		GameObject chosenPoolObject = ObjectPooler.instance.requestGameObject (Constants.energyPlatform);
 		chosenPoolObject.transform.parent = chosenFloor.transform.parent;
 		chosenPoolObject.transform.localScale = chosenFloor.transform.localScale;
 		chosenPoolObject.transform.localPosition = chosenFloor.transform.localPosition;
@@ -82,7 +82,7 @@ public class RechargePlatformGenerator : MonoBehaviour {
 	List<GameObject> getFloorsOnly(List<GameObject> immediateChildren) {
 		List<GameObject> floorsOnly = new List<GameObject> ();
 		foreach(GameObject platform in immediateChildren) {
-			if(platform.CompareTag("floor")) floorsOnly.Add(platform);
+			if(platform.CompareTag(Constants.floorTag)) floorsOnly.Add(platform);
 		}
 		return floorsOnly;
 	}

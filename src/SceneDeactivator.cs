@@ -11,7 +11,7 @@ public class SceneDeactivator : MonoBehaviour {
 
 	void Awake () {
 		if(instance == null) {
-			originalSceneEnd = Helpers.getChildGameObjectsWithTag(worldObject, "sceneEnd")[0];
+			originalSceneEnd = Helpers.getChildGameObjectsWithTag(worldObject, Constants.sceneEndTag)[0];
 			if(originalSceneEnd == null) {
 				Debug.LogWarning("SceneDestroyer:No original Scene end object found");
 			}

@@ -30,7 +30,7 @@ public class SceneGenerator : MonoBehaviour {
             if (worldObject == null) {
                 Debug.LogError("Assign world Object in inspector");
             }
-            originalSceneEnd = Helpers.getChildGameObjectsWithTag(worldObject, "sceneEnd", false)[0];
+            originalSceneEnd = Helpers.getChildGameObjectsWithTag(worldObject, Constants.sceneEndTag, false)[0];
             if (originalSceneEnd == null) {
                 Debug.LogWarning("SceneGenerator:No original Scene end object found");
             }

@@ -18,8 +18,8 @@ public class SoundControlButton : MonoBehaviour {
 
 	void initializeVolumeRenderers(){
 		volumeObjects = new List<GameObject>(2) {
-			Helpers.getChildGameObjectsWithTag(gameObject,"inactive",false)[0],
-			Helpers.getChildGameObjectsWithTag(gameObject,"active",false)[0]
+			Helpers.getChildGameObjectsWithTag(gameObject,Constants.inactiveTag,false)[0],
+			Helpers.getChildGameObjectsWithTag(gameObject,Constants.activeTag,false)[0]
 		};
 	}
 

@@ -23,7 +23,7 @@ public class Speedometer : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		List<GameObject> gosList = Helpers.getChildGameObjectsWithTag(this.gameObject, "active", false);
+		List<GameObject> gosList = Helpers.getChildGameObjectsWithTag(this.gameObject, Constants.activeTag, false);
 
 		indicators = new List<Image>(gosList.Count);
 

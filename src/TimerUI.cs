@@ -21,7 +21,7 @@ public class TimerUI : MonoBehaviour {
 		GameStateBroadcaster.gameFailure += handleGameEnded;
 		PlayerStat.onStatChanged += handleTimeChanged;
 		// Uses the first child tagged "active" and throws if there is none.
-		numberMesh = Helpers.getChildGameObjectsWithTag(this.gameObject, "active", false)[0].GetComponent(typeof(Text)) as Text;
+		numberMesh = Helpers.getChildGameObjectsWithTag(this.gameObject, Constants.activeTag, false)[0].GetComponent(typeof(Text)) as Text;
 		timerStat = PlayerStat.getPlayerStat(PlayerStatKey.PLAYER_TIME);
 	}
 

@@ -85,7 +85,7 @@ public class TouchDataInterpreter : MonoBehaviour
                     break;
 
                 case TouchPhase.Ended:
-                    if (Helpers.getCurrentEpochTime() - recordedTime > 3 || directionChanged == true)
+                    if (Helpers.getCurrentEpochTime() - recordedTime > Constants.timeOut || directionChanged == true)
                     {
                         OnTouchCancelled?.Invoke(customTouch);
                         reInitialize();
