@@ -175,8 +175,7 @@ public class EnergyMeter : MonoBehaviour
 
 	void recalculateDepleteInterval(PlayerStat speedStat){
 		float speed = speedStat.getValue ();
-		float depleteInterval = (speedStat.getMaximumLimit () / speed + 1.5f) * 4;
-		this.depleteInterval = depleteInterval;
+		this.depleteInterval = (speedStat.getMaximumLimit () / speed + 1.5f) * 4;
 	}
 		
 	void handleOnStatChanged(PlayerStat stat, PlayerStat.PlayerStatState? statState)

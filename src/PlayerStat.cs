@@ -76,13 +76,11 @@ public class PlayerStat {
     }
 
     public PlayerStatState? setValueToMax (bool invokeListener = true) {
-        float newValue = getMaximumLimit();
-        return setValue(newValue, invokeListener);
+        return setValue(getMaximumLimit(), invokeListener);
     }
 
     public PlayerStatState? setValueToMin (bool invokeListener = true) {
-        float newValue = getMinimumLimit();
-        return setValue(newValue, invokeListener);
+        return setValue(getMinimumLimit(), invokeListener);
     }
 
     public PlayerStatState? setValue (float value, bool invokeListener = true) {

@@ -6,10 +6,6 @@ using Soomla;
 
 public class SoomlaDataManager : DataManager
 {
-    public SoomlaDataManager()
-    {
-    }
-
     public override void saveData<T>(string key, T value, bool addToMap = true)
     {
         if (typeof(IDictionary).IsAssignableFrom(typeof(T)))
@@ -33,11 +29,10 @@ public class SoomlaDataManager : DataManager
     {
         try
         {
-            bool? data = bool.Parse(KeyValueStorage.GetValue(key));
-            bool data_ = data == null ? default : (bool)data;
+            bool data = bool.Parse(KeyValueStorage.GetValue(key));
 
-            addDataToMap(key, data_);
-            return data_;
+            addDataToMap(key, data);
+            return data;
         }
         catch (ArgumentNullException)
         {
@@ -57,11 +52,10 @@ public class SoomlaDataManager : DataManager
     {
         try
         {
-            int? data = int.Parse(KeyValueStorage.GetValue(key));
-            int data_ = data == null ? default : (int)data;
+            int data = int.Parse(KeyValueStorage.GetValue(key));
 
-            addDataToMap(key, data_);
-            return data_;
+            addDataToMap(key, data);
+            return data;
         }
         catch (ArgumentNullException)
         {
@@ -81,11 +75,10 @@ public class SoomlaDataManager : DataManager
     {
         try
         {
-            long? data = long.Parse(KeyValueStorage.GetValue(key));
-            long data_ = data == null ? default : (long)data;
+            long data = long.Parse(KeyValueStorage.GetValue(key));
 
-            addDataToMap(key, data_);
-            return data_;
+            addDataToMap(key, data);
+            return data;
         }
         catch (ArgumentNullException)
         {
@@ -105,11 +98,10 @@ public class SoomlaDataManager : DataManager
     {
         try
         {
-            float? data = float.Parse(KeyValueStorage.GetValue(key));
-            float data_ = data == null ? default : (float)data;
+            float data = float.Parse(KeyValueStorage.GetValue(key));
 
-            addDataToMap(key, data_);
-            return data_;
+            addDataToMap(key, data);
+            return data;
         }
         catch (ArgumentNullException)
         {
@@ -129,11 +121,10 @@ public class SoomlaDataManager : DataManager
     {
         try
         {
-            double? data = double.Parse(KeyValueStorage.GetValue(key));
-            double data_ = data == null ? default : (double)data;
+            double data = double.Parse(KeyValueStorage.GetValue(key));
 
-            addDataToMap(key, data_);
-            return data_;
+            addDataToMap(key, data);
+            return data;
         }
         catch (ArgumentNullException)
         {
@@ -154,11 +145,10 @@ public class SoomlaDataManager : DataManager
         try
         {
             string serializedData = KeyValueStorage.GetValue(key);
-            IDictionary dict = Json.Deserialize(serializedData) as IDictionary;
-            IDictionary dict_ = dict == null ? new Dictionary<string, long>() : dict;
+            IDictionary dict = Json.Deserialize(serializedData) as IDictionary ?? new Dictionary<string, long>();
 
-            addDataToMap(key, dict_);
-            return dict_;
+            addDataToMap(key, dict);
+            return dict;
         }
         catch (ArgumentNullException)
         {

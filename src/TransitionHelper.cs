@@ -465,7 +465,7 @@ public class TransitionHelper : MonoBehaviour
 			}else if( transitionData.turnBackType.Equals(TransitionTurnBackType.WITHANIMATION))
 			{
 
-				IEnumerator transitionWithback = changeCount((long)originalNumber, textMeshObject, transitionData.mutexName, transitionData.turnBackSpeed);
+				IEnumerator transitionWithback = changeCount(originalNumber, textMeshObject, transitionData.mutexName, transitionData.turnBackSpeed);
 				storeAnimation(transitionData.type, transitionData.actionObjectId, transitionWithback);
 
 				yield return StartCoroutine(transitionWithback);
@@ -498,7 +498,7 @@ public class TransitionHelper : MonoBehaviour
 			}else if( transitionData.turnBackType.Equals(TransitionTurnBackType.WITHANIMATION))
 			{
 
-				IEnumerator transitionWithback = changeCount((long)originalNumber, textMeshObject, transitionData.mutexName, transitionData.turnBackSpeed);
+				IEnumerator transitionWithback = changeCount(originalNumber, textMeshObject, transitionData.mutexName, transitionData.turnBackSpeed);
 				storeAnimation(transitionData.type, transitionData.actionObjectId, transitionWithback);
 
 				yield return StartCoroutine(transitionWithback);
@@ -525,7 +525,7 @@ public class TransitionHelper : MonoBehaviour
 
 			while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
 			{
-				currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
+				currentValue = Mathf.Lerp(currentValue, targetNumber, Time.deltaTime * speed);
 				textMesh.text = ((long)currentValue).ToString();
 				yield return null;
 
@@ -547,7 +547,7 @@ public class TransitionHelper : MonoBehaviour
 
 			while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
 			{
-				currentValue = Mathf.Lerp(currentValue, (float)targetNumber, Time.deltaTime * speed);
+				currentValue = Mathf.Lerp(currentValue, targetNumber, Time.deltaTime * speed);
 				textMesh.text = ((long)currentValue).ToString();
 				yield return null;
 

@@ -106,7 +106,7 @@ public class WorldProgressionManager : MonoBehaviour
 			if (tutorialMode) {
 				upcomingSceneQueue.Enqueue ("World0");
 			} else {
-				float factor = 4.4f * (float)sessionWorldCount * Mathf.Pow (Mathf.Sin ((float)sessionWorldCount), 3) / (35 + sessionWorldCount);
+				float factor = 4.4f * sessionWorldCount * Mathf.Pow (Mathf.Sin (sessionWorldCount), 3) / (35 + sessionWorldCount);
 				WorldDifficulty sceneDifficulty = convertFloat (factor);
 
 				World world = World.getRandomWorld (sceneDifficulty);

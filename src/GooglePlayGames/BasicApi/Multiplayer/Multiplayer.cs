@@ -1,4 +1,3 @@
-using GooglePlayGames.BasicApi.Multiplayer;
 namespace GooglePlayGames.BasicApi.Multiplayer
 {
     /// <summary>
