@@ -60,7 +60,7 @@ static class Scenes
 		Transform leftMost = make("LeftMost", startScene.transform).transform;
 		leftMost.localPosition = Vector3.zero;
 
-		GameObject ship = make("Ship", null, Constants.charactedTag);
+		GameObject ship = make("Ship", null, Constants.characterTag);
 		Rigidbody shipBody = add<Rigidbody>(ship);
 		collider(ship, false);
 		make("Explosion", ship.transform, Constants.activeTag, false);

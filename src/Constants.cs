@@ -12,7 +12,7 @@ public class Constants
 	public const string closeBracket = ")";
 	public const string openBracket = "(";
 
-	public const string charactedTag = "mainCharacter";
+	public const string characterTag = "mainCharacter";
 	public const string triggerTag = "trigger";
 	public const string activeTag = "active";
 	public const string inactiveTag = "inactive";

@@ -85,11 +85,11 @@ using System.Collections;
          }
      }
  
-     public void addMatchingColors(List<int> indeces)
+     public void addMatchingColors(List<int> indices)
      {
-         if (indeces != null)
+         if (indices != null)
          {
-             foreach (var index in indeces)
+             foreach (var index in indices)
              {
                  addMatchingColor(index);
              }

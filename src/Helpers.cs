@@ -195,8 +195,8 @@ public class Helpers{
 		if(difficulty.Equals(WorldDifficulty.VERYLOW)) {
 			return null;
 		}else {
-			int prevDiff = (int) difficulty;
-			return (WorldDifficulty)(prevDiff - 1);
+			int difficultyIndex = (int) difficulty;
+			return (WorldDifficulty)(difficultyIndex - 1);
 		}
 	}
 
@@ -204,8 +204,8 @@ public class Helpers{
 		if(difficulty.Equals(WorldDifficulty.VERYHIGH)) {
 			return null;
 		}else {
-			int prevDiff = (int) difficulty;
-			return (WorldDifficulty)(prevDiff + 1);
+			int difficultyIndex = (int) difficulty;
+			return (WorldDifficulty)(difficultyIndex + 1);
 		}
 	}
 }

@@ -37,8 +37,8 @@ public class LevelDataHolder : MonoBehaviour {
 		}
 	}
 
-	private void addRange(int beginning, int offset, List<int> targetList) {
-		for(int i = beginning; i < (beginning + offset); i++) {
+	private void addRange(int beginning, int count, List<int> targetList) {
+		for(int i = beginning; i < (beginning + count); i++) {
 			targetList.Add(i);
 		}
 	}

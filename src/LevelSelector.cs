@@ -10,7 +10,7 @@ public class LevelSelector: MonoBehaviour{
 
 	private static float difficultyIncrement;
 	//We decrement the value for every incrementFrequency*2 scenes
-	private static readonly float difficultyDecceleration = 0.0045f;
+	private static readonly float difficultyDeceleration = 0.0045f;
 	//We increment the target difficulty every incrementFrequency levels
 	private static readonly int incrementFrequency = 3;
 	//These 2 variables are used to determine the level_data to be chosen from
@@ -26,7 +26,7 @@ public class LevelSelector: MonoBehaviour{
 			//Initialize properties
 			numberOfScenes = 0;
 			currentDifficulty = 0;
-			difficultyIncrement = 0.225f + difficultyDecceleration;
+			difficultyIncrement = 0.225f + difficultyDeceleration;
 			targetDifficulty = LevelDataHolder.instance.getBaseDifficulty() - difficultyIncrement;
 			initialize();
 			DontDestroyOnLoad(gameObject);
@@ -44,7 +44,7 @@ public class LevelSelector: MonoBehaviour{
 	System.Collections.IEnumerator generateAndAppendScene(){
 		//Increment target difficulty by difficulty increment for every incrementFrequency scenes generated
 		if((numberOfScenes % (incrementFrequency * 2) == 1) && difficultyIncrement>=0.1) {
-			difficultyIncrement -= difficultyDecceleration;
+			difficultyIncrement -= difficultyDeceleration;
 		}
 		if(numberOfScenes % (incrementFrequency)==1) {
 			targetDifficulty += difficultyIncrement;

@@ -36,14 +36,14 @@ public class ObjectPooler : MonoBehaviour {
                 }
                 int availability = serializableGo.numberOfInstances;
                 for(int i = 0; i < availability - 1; i++) {
-                    GameObject instance = getGameObject(serializableGo.name, prefab);
+                    GameObject pooledObject = getGameObject(serializableGo.name, prefab);
                     if (serializableGo.timeToDeactivate != 0) {
-                        nameVsActiveGameObjectMap[serializableGo.name][instance.GetInstanceID()] = instance;
-                        instance.SetActive(true);
+                        nameVsActiveGameObjectMap[serializableGo.name][pooledObject.GetInstanceID()] = pooledObject;
+                        pooledObject.SetActive(true);
                     }
                     else {
-                        instance.SetActive(false);
-                        nameVsInActiveGameObjectMap[serializableGo.name].Push(instance); 
+                        pooledObject.SetActive(false);
+                        nameVsInActiveGameObjectMap[serializableGo.name].Push(pooledObject); 
                     }
                 }
             }

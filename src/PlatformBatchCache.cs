@@ -14,9 +14,9 @@ public class PlatformBatchCache : MonoBehaviour {
 		addToCache ();
 		if(immediateChildren == null) {
 			immediateChildren = new List<GameObject> (31);
-			foreach(Transform transform in transform) {
-				immediateChildren.Add (transform.gameObject);
-				ColorChanger colorChanger = transform.gameObject.GetComponent(typeof(ColorChanger)) as ColorChanger;
+			foreach(Transform child in transform) {
+				immediateChildren.Add (child.gameObject);
+				ColorChanger colorChanger = child.gameObject.GetComponent(typeof(ColorChanger)) as ColorChanger;
 				if(colorChanger != null) {
 					colorChanger.Awake ();
 				}

@@ -33,12 +33,12 @@ public class SoundManager : MonoBehaviour
         {
             audioSounds = new Dictionary<AudioEnum, AudioSource>();
 
-            AudioSource[] wrapper = GetComponents<AudioSource>();
+            AudioSource[] audioSources = GetComponents<AudioSource>();
             var enums = System.Enum.GetValues(typeof(AudioEnum));
 
             for (int i = 0; i < enums.Length; i++)
             {
-                audioSounds[(AudioEnum)enums.GetValue(i)] = wrapper[i];
+                audioSounds[(AudioEnum)enums.GetValue(i)] = audioSources[i];
             }
         }
         catch (System.IndexOutOfRangeException ex)

@@ -28,7 +28,7 @@ public class StarResetter : MonoBehaviour {
 
 	void handleGameEnded(){
 		PlayerStat.onStatChanged -= new PlayerStat.StatChanged(handleOnStatChanged);
-		unsubscibeFromInGameEvents();
+		unsubscribeFromInGameEvents();
 		thisRigidbody.velocity = Vector3.zero;
 	}
 
@@ -51,7 +51,7 @@ public class StarResetter : MonoBehaviour {
 		GameStateBroadcaster.gameResumed += new GameStateBroadcaster.GameState (handleGameResumed);
 	}
 
-	void unsubscibeFromInGameEvents(){
+	void unsubscribeFromInGameEvents(){
 		GameStateBroadcaster.gamePaused -= new GameStateBroadcaster.GameState (handleGamePaused);
 		GameStateBroadcaster.gameResumed -= new GameStateBroadcaster.GameState (handleGameResumed);
 	}

@@ -18,7 +18,7 @@ public class StarSpeedControl : MonoBehaviour {
 
 	private void handleGameEnded() {
 		PlayerStat.onStatChanged -= handleOnStatChanged;
-		unsubscibeFromInGameEvents();
+		unsubscribeFromInGameEvents();
 		this.attachedParticleSystem.playbackSpeed = 0;
 	}
 
@@ -32,19 +32,19 @@ public class StarSpeedControl : MonoBehaviour {
 	private void handleGameStarted() {
 		cachedVelocity = 0.0f;
 		PlayerStat.onStatChanged += handleOnStatChanged;
-		subscibeToInGameEvents();
+		subscribeToInGameEvents();
 	}
 
 	private void handleGameRestarted() {
 		cachedVelocity = 0.0f;
 	}
 
-	private void subscibeToInGameEvents() {
+	private void subscribeToInGameEvents() {
 		GameStateBroadcaster.gamePaused += handleGamePaused;
 		GameStateBroadcaster.gameResumed += handleGameResumed;
 	}
 
-	private void unsubscibeFromInGameEvents() {
+	private void unsubscribeFromInGameEvents() {
 		GameStateBroadcaster.gamePaused -= handleGamePaused;
 		GameStateBroadcaster.gameResumed -= handleGameResumed;
 	}

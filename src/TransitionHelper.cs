@@ -75,26 +75,26 @@ public class TransitionHelper : MonoBehaviour
 		int instanceId = transitionDatum.actionObjectId;
 		TransitionType type = transitionDatum.type;
 		stopCoRoutine(type, instanceId);
-		IEnumerator transitition = null;
+		IEnumerator transition = null;
 		if(type.Equals(TransitionType.COLOR))
 		{
-			transitition = changeColors(transitionDatum);
+			transition = changeColors(transitionDatum);
 		}else if(type.Equals(TransitionType.SCALE))
 		{
-			transitition = changeScale(transitionDatum);
+			transition = changeScale(transitionDatum);
 		}else if(type.Equals(TransitionType.POSITION))
 		{
-			transitition = changelocalPosition(transitionDatum);
+			transition = changeLocalPosition(transitionDatum);
 		}else if(type.Equals(TransitionType.ROTATION))
 		{
-			transitition = changeRotation(transitionDatum);
+			transition = changeRotation(transitionDatum);
 		}else if(type.Equals(TransitionType.COUNTER))
 		{
-			transitition = changeCount(transitionDatum);
+			transition = changeCount(transitionDatum);
 		}
 
-		storeAnimation(type,instanceId,transitition);
-		StartCoroutine(transitition);
+		storeAnimation(type,instanceId,transition);
+		StartCoroutine(transition);
 	}
 
 
@@ -113,9 +113,9 @@ public class TransitionHelper : MonoBehaviour
 			transition = changeColors(targetColors,rendererList[((GameObject)transitionDatum.actionObject).GetInstanceID()], transitionDatum.turnBackType,transitionDatum.mutexName, transitionDatum.actionObjectId, transitionDatum.speed, transitionDatum.turnBackSpeed);
 
 		}else if(transitionDatum.actionObject is SpriteRenderer || transitionDatum.actionObject is TextMesh || transitionDatum.actionObject is Image){
-			List<object> renderes = new List<object>();
-			renderes.Add(transitionDatum.actionObject);
-			transition = changeColors(targetColors,renderes, transitionDatum.turnBackType,transitionDatum.mutexName, transitionDatum.actionObjectId, transitionDatum.speed, transitionDatum.turnBackSpeed);
+			List<object> renderers = new List<object>();
+			renderers.Add(transitionDatum.actionObject);
+			transition = changeColors(targetColors,renderers, transitionDatum.turnBackType,transitionDatum.mutexName, transitionDatum.actionObjectId, transitionDatum.speed, transitionDatum.turnBackSpeed);
 		}else{
 			Debug.LogError("actionObject is neither GameObject nor SpriteRenderer/TextMesh but type "+ transitionDatum.actionObject.GetType()+" for type"+transitionDatum.type );
 		}
@@ -165,10 +165,10 @@ public class TransitionHelper : MonoBehaviour
 			}
 		}
 
-		IEnumerator noTransition = changeColors(targetColors, renderers, gameObjectName, instanceId, speed);
-		storeAnimation(TransitionType.COLOR, instanceId, noTransition);
+		IEnumerator forwardTransition = changeColors(targetColors, renderers, gameObjectName, instanceId, speed);
+		storeAnimation(TransitionType.COLOR, instanceId, forwardTransition);
 
-		yield return StartCoroutine(noTransition);
+		yield return StartCoroutine(forwardTransition);
 
 		while(mutexDictionary[TransitionType.COLOR][gameObjectName] != 0){
 			yield return null;
@@ -329,18 +329,18 @@ public class TransitionHelper : MonoBehaviour
 
 
 	/// <summary>
-	/// Changelocal position.
+	/// Changes the local position.
 	/// </summary>
 	/// <param name="transitionData">Transition data.</param>
-	public IEnumerator changelocalPosition(TransitionData transitionData)
+	public IEnumerator changeLocalPosition(TransitionData transitionData)
 	{
 
 
 		if(transitionData.actionObject is Transform){
 			Transform transformObject = (Transform)transitionData.actionObject;
-			Vector3 originalScale = new Vector3(transformObject.localPosition.x, transformObject.localPosition.y, transformObject.localPosition.z);
+			Vector3 originalPosition = new Vector3(transformObject.localPosition.x, transformObject.localPosition.y, transformObject.localPosition.z);
 
-			IEnumerator transition = changelocalPosition((Vector3)transitionData.target, transformObject, transitionData.mutexName, transitionData.speed);
+			IEnumerator transition = changeLocalPosition((Vector3)transitionData.target, transformObject, transitionData.mutexName, transitionData.speed);
 			storeAnimation(transitionData.type, transitionData.actionObjectId, transition);
 
 			yield return StartCoroutine(transition);
@@ -348,10 +348,10 @@ public class TransitionHelper : MonoBehaviour
 
 			if( transitionData.turnBackType.Equals(TransitionTurnBackType.WITHOUTANIMATION))
 			{
-				transformObject.localPosition = originalScale;
+				transformObject.localPosition = originalPosition;
 			}else if( transitionData.turnBackType.Equals(TransitionTurnBackType.WITHANIMATION))
 			{
-				IEnumerator transitionWithback = changelocalPosition(originalScale, transformObject, transitionData.mutexName, transitionData.turnBackSpeed);
+				IEnumerator transitionWithback = changeLocalPosition(originalPosition, transformObject, transitionData.mutexName, transitionData.turnBackSpeed);
 
 				storeAnimation(transitionData.type, transitionData.actionObjectId, transitionWithback);
 				yield return StartCoroutine(transitionWithback);
@@ -364,11 +364,11 @@ public class TransitionHelper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Changelocal position.
+	/// Changes the local position.
 	/// </summary>
-	/// <param name="targetlocalPosition">Target local position.</param>
+	/// <param name="targetLocalPosition">Target local position.</param>
 	/// <param name="transform">Transform.</param>
-	public IEnumerator changelocalPosition(Vector3 targetlocalPosition, Transform transform, string gameObjectName, float speed = 20)
+	public IEnumerator changeLocalPosition(Vector3 targetLocalPosition, Transform transform, string gameObjectName, float speed = 20)
 	{
 		changeMutex(+1, gameObjectName, TransitionType.POSITION);
 
@@ -376,12 +376,12 @@ public class TransitionHelper : MonoBehaviour
 			float diff = speed - 6;
 			float finalApprox = diff < -1 ? 0.02f * -diff : 0.01f;
 
-			while(!Helpers.areApproximatelyEqual(transform.localPosition, targetlocalPosition, finalApprox))
+			while(!Helpers.areApproximatelyEqual(transform.localPosition, targetLocalPosition, finalApprox))
 			{
-				transform.localPosition = Vector3.Lerp(transform.localPosition, targetlocalPosition, Time.deltaTime * speed );
+				transform.localPosition = Vector3.Lerp(transform.localPosition, targetLocalPosition, Time.deltaTime * speed );
 				yield return null;
 			}
-			transform.localPosition = targetlocalPosition;
+			transform.localPosition = targetLocalPosition;
 		}finally{
 			changeMutex(-1, gameObjectName, TransitionType.POSITION);
 		}
@@ -473,18 +473,18 @@ public class TransitionHelper : MonoBehaviour
 
 		}else if(transitionData.actionObject is Text)
 		{
-			UnityEngine.UI.Text textMeshObject = (UnityEngine.UI.Text)transitionData.actionObject;
+			Text textObject = (Text)transitionData.actionObject;
 			long originalNumber = 0;
 			try
 			{
-				originalNumber = long.Parse(textMeshObject.text);
+				originalNumber = long.Parse(textObject.text);
 			}
 			catch(FormatException)
 			{
-				Debug.LogError ("format exception for textMesh string "+textMeshObject.text);
+				Debug.LogError ("format exception for textMesh string "+textObject.text);
 			}
 
-			IEnumerator transition = changeCount((long)transitionData.target, textMeshObject, transitionData.mutexName, transitionData.speed);
+			IEnumerator transition = changeCount((long)transitionData.target, textObject, transitionData.mutexName, transitionData.speed);
 
 			storeAnimation(transitionData.type, transitionData.actionObjectId, transition);
 			yield return StartCoroutine(transition);
@@ -494,11 +494,11 @@ public class TransitionHelper : MonoBehaviour
 
 			if( transitionData.turnBackType.Equals(TransitionTurnBackType.WITHOUTANIMATION))
 			{
-				textMeshObject.text = originalNumber.ToString();
+				textObject.text = originalNumber.ToString();
 			}else if( transitionData.turnBackType.Equals(TransitionTurnBackType.WITHANIMATION))
 			{
 
-				IEnumerator transitionWithback = changeCount(originalNumber, textMeshObject, transitionData.mutexName, transitionData.turnBackSpeed);
+				IEnumerator transitionWithback = changeCount(originalNumber, textObject, transitionData.mutexName, transitionData.turnBackSpeed);
 				storeAnimation(transitionData.type, transitionData.actionObjectId, transitionWithback);
 
 				yield return StartCoroutine(transitionWithback);
@@ -513,24 +513,24 @@ public class TransitionHelper : MonoBehaviour
 
 
 	}
-	public IEnumerator changeCount(long targetNumber, Text textMesh, string gameObjectName, float speed = 20)
+	public IEnumerator changeCount(long targetNumber, Text textObject, string gameObjectName, float speed = 20)
 	{
 		changeMutex(+1, gameObjectName, TransitionType.COUNTER);
 		try{
 			float diff = speed - 6;
 			float finalApprox = diff < -1 ? -diff : 2;
 
-			float currentValue = long.Parse(textMesh.text);
+			float currentValue = long.Parse(textObject.text);
 
 
 			while(!Helpers.areApproximatelyEqual((long)currentValue, targetNumber, finalApprox))
 			{
 				currentValue = Mathf.Lerp(currentValue, targetNumber, Time.deltaTime * speed);
-				textMesh.text = ((long)currentValue).ToString();
+				textObject.text = ((long)currentValue).ToString();
 				yield return null;
 
 			}
-			textMesh.text = targetNumber.ToString();
+			textObject.text = targetNumber.ToString();
 		}finally{
 			changeMutex(-1, gameObjectName, TransitionType.COUNTER);
 		}

@@ -231,8 +231,8 @@ public class WorldColorManager : MonoBehaviour
 	{
 		float localZPosition = worldGameobject.transform.localPosition.z;
 		float distanceFromStart = startPosition - localZPosition;
-		float nuOfrows = distanceFromStart / worldGameobject.transform.localScale.z;
-		return (int)(nuOfrows) + 1;
+		float numberOfRows = distanceFromStart / worldGameobject.transform.localScale.z;
+		return (int)numberOfRows + 1;
 	}
 
 }
