@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on, run in this process on the engine stand-in.</summary>
+/// <summary>The rules the game rests on, run in this process on the engine stand-in.</summary>
 public class RuleTests
 {
 	static RuleTests()
