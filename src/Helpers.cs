@@ -68,14 +68,14 @@ public class Helpers{
 	}
 	public static List<GameObject> getChildGameObjectsWithTag(GameObject parent, string tag, bool includeInactive = false){
 		
-		List<GameObject> childTransforms = new List<GameObject> (31); //No world cannot have more than 31 child game objects;CHECKED
+		List<GameObject> childGameObjects = new List<GameObject> (31); //No world cannot have more than 31 child game objects;CHECKED
 		Component[] components = parent.GetComponentsInChildren (typeof(Transform), includeInactive);
 		foreach(Component component in components){
 			if(component.CompareTag (tag)) {
-				childTransforms.Add (component.gameObject);
+				childGameObjects.Add (component.gameObject);
 			}
 		}
-		return childTransforms;
+		return childGameObjects;
 	}
 
 	public static bool areApproximatelyEqual(Color a, Color b, float approximateThreshold){

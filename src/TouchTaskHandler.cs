@@ -71,7 +71,7 @@ public class TouchTaskHandler : MonoBehaviour
                 {
                     if (OnTap != null)
                     {
-                        object gameObjectInstanceID = toDetectGameObject ? getContactGameObjectName(touch.getInitialPosition()) : null;
+                        object gameObjectInstanceID = toDetectGameObject ? getContactGameObjectInstanceID(touch.getInitialPosition()) : null;
                         OnTap.Invoke(gameObjectInstanceID == null ? 0 : (int)(gameObjectInstanceID));
                     }
                 }
@@ -79,7 +79,7 @@ public class TouchTaskHandler : MonoBehaviour
 
             case TouchType.Swipe:
                 {
-                    object gameObjectInstanceID = toDetectGameObject == true ? getContactGameObjectName(touch.getInitialPosition()) : null;
+                    object gameObjectInstanceID = toDetectGameObject == true ? getContactGameObjectInstanceID(touch.getInitialPosition()) : null;
                     int id = gameObjectInstanceID == null ? 0 : (int)(gameObjectInstanceID);
 
                     switch (touch.getTouchDirection())
@@ -109,7 +109,7 @@ public class TouchTaskHandler : MonoBehaviour
         }
     }
 
-    private object getContactGameObjectName(Vector2 touchPosition)
+    private object getContactGameObjectInstanceID(Vector2 touchPosition)
     {
         Camera.main.orthographic = true;
         Vector3 touchPosition2D = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, Camera.main.nearClipPlane));
